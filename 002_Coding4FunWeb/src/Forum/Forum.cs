@@ -4,7 +4,7 @@ using System.Web.Security;
 using System.ComponentModel;
 using System.Xml.Serialization;
 
-using Coding4Fun.Web.Forum.SqlData;
+using Coding4Fun.Web.Forum;
 
 
 namespace Coding4Fun.Web.Forum

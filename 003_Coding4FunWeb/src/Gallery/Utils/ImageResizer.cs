@@ -35,20 +35,20 @@ namespace Coding4Fun.Web.Gallery.Utils
         #region ResizeIndexed
 
         /// <summary>
-        /// When one dimension is 0, it is derived from the aspect ratio. For an 800x600 source with
-        /// width 200, height = 200*600/800 = 150. When both are 0, the source size is kept.
+        /// When one dimension is 0 or less, it is derived from the aspect ratio. For an 800x600
+        /// source with width 200, height = 200*600/800 = 150. When both are, the source size is kept.
         /// </summary>
         private void ResizeIndexed( int width, int height )
         {
-            if( width != 0 && height == 0 )
+            if( width != 0 && height <= 0 )
             {
                 height = Math.Abs( width * m_SourceBitmap.Height / m_SourceBitmap.Width );
             }
-            else if( width == 0 && height != 0 )
+            else if( width <= 0 && height != 0 )
             {
                 width = Math.Abs( height * m_SourceBitmap.Width / m_SourceBitmap.Height );
             }
-            else if( width == 0 && height == 0 )
+            else if( width <= 0 && height <= 0 )
             {
                 width = m_SourceBitmap.Width;
                 height = m_SourceBitmap.Height;
@@ -127,8 +127,8 @@ namespace Coding4Fun.Web.Gallery.Utils
         #region ResizeRGB
 
         /// <summary>
-        /// The dimension rules are the same as in ResizeIndexed, but any value of 0 or less counts
-        /// as missing.
+        /// The dimension rules are the same as in ResizeIndexed: any value of 0 or less counts as
+        /// missing.
         /// </summary>
         private void ResizeRgb( int width, int height )
         {
