@@ -1,0 +1,114 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Coding4Fun.Web.Tests
+{
+    [Collection("site")]
+    public class NewsTests
+    {
+        readonly Site m_Site;
+
+        public NewsTests(Site site)
+        {
+            m_Site = site;
+        }
+
+        static string Day(int offset)
+        {
+            return DateTime.Today.AddDays(offset).ToString("yyyy-MM-dd");
+        }
+
+        static void Save(Browser admin, string url, string title, int start, int end)
+        {
+            var answer = admin.Post(null, url, new Dictionary<string, string>
+            {
+                { "Title", title }, { "Subtitle", title + " subtitle" }, { "Teaser", title + " teaser" }, { "Text", title + " text" },
+                { "PublishStartDate", Day(start) }, { "PublishEndDate", Day(end) },
+            });
+            Assert.Equal(HttpStatusCode.Found, answer.StatusCode);
+            Assert.EndsWith("/Default.aspx", answer.Headers.Location.ToString());
+        }
+
+        static string GuidOf(string page, string title)
+        {
+            return Regex.Match(page, "Guid=([0-9a-f-]+)\" >" + title + "<").Groups[1].Value;
+        }
+
+        [Fact]
+        public void SignInWorksOnlyWithTheRightPassword()
+        {
+            new Browser(m_Site, Site.Admin, Site.AdminPassword);
+            var browser = new Browser(m_Site);
+            var answer = browser.Post("Login.aspx", "Login.aspx", new Dictionary<string, string> { { "Login$UserName", Site.Admin }, { "Login$Password", "wrong" }, { "Login$LoginButton", "Log In" } });
+            Assert.Equal(HttpStatusCode.OK, answer.StatusCode);
+        }
+
+        [Fact]
+        public void ListShowsTheEntriesOfTodayNewestStartFirst()
+        {
+            var admin = new Browser(m_Site, Site.Admin, Site.AdminPassword);
+            Save(admin, "EditNews.aspx", "n1-older", -3, 2);
+            Save(admin, "EditNews.aspx", "n1-newer", -1, 0);
+            Save(admin, "EditNews.aspx", "n1-future", 1, 5);
+            Save(admin, "EditNews.aspx", "n1-past", -9, -2);
+            string page = new Browser(m_Site).Page("Default.aspx");
+            int newer = page.IndexOf(">n1-newer<"), older = page.IndexOf(">n1-older<");
+            Assert.True(newer > 0 && older > newer);
+            Assert.Contains("n1-newer subtitle", page);
+            Assert.Contains("n1-newer teaser", page);
+            Assert.DoesNotContain("n1-future", page);
+            Assert.DoesNotContain("n1-past", page);
+            Assert.DoesNotContain("EditNews.aspx", page);
+            Assert.DoesNotContain("action=del", page);
+        }
+
+        [Fact]
+        public void DetailsShowOneEntryAndAnUnknownGuidShowsTheList()
+        {
+            var admin = new Browser(m_Site, Site.Admin, Site.AdminPassword);
+            Save(admin, "EditNews.aspx", "n2-entry", 0, 0);
+            string guid = GuidOf(admin.Page("Default.aspx"), "n2-entry");
+            string details = new Browser(m_Site).Page("Default.aspx?Guid=" + guid);
+            Assert.Contains("<h2 class=\"ArticleTitle\">n2-entry</h2>", details);
+            Assert.Contains("n2-entry text", details);
+            Assert.Contains("href=\"/Default.aspx\"", details);
+            Assert.DoesNotContain("n2-entry teaser", details);
+            string list = new Browser(m_Site).Page("Default.aspx?Guid=" + Guid.NewGuid());
+            Assert.Contains("n2-entry teaser", list);
+        }
+
+        [Fact]
+        public void AnAdministratorAddsAndEditsThroughTheEditPage()
+        {
+            var admin = new Browser(m_Site, Site.Admin, Site.AdminPassword);
+            Assert.Contains("href=\"/EditNews.aspx\"", admin.Page("Default.aspx"));
+            Save(admin, "EditNews.aspx", "n3-entry", 0, 1);
+            string guid = GuidOf(admin.Page("Default.aspx"), "n3-entry");
+            Assert.Contains("value=\"n3-entry\"", admin.Page("EditNews.aspx?Guid=" + guid));
+            Save(admin, "EditNews.aspx?Guid=" + guid, "n3-edited", 0, 1);
+            string page = admin.Page("Default.aspx");
+            Assert.Equal(guid, GuidOf(page, "n3-edited"));
+            Assert.DoesNotContain(">n3-entry<", page);
+            Assert.Equal(HttpStatusCode.Found, new Browser(m_Site).Get("EditNews.aspx").StatusCode);
+        }
+
+        [Fact]
+        public void OnlyAnAdministratorDeletes()
+        {
+            var admin = new Browser(m_Site, Site.Admin, Site.AdminPassword);
+            Save(admin, "EditNews.aspx", "n4-entry", 0, 0);
+            string guid = GuidOf(admin.Page("Default.aspx"), "n4-entry");
+            m_Site.CreateMember("n4member", "n4-Password", "Members");
+            foreach (var other in new[] { new Browser(m_Site), new Browser(m_Site, "n4member", "n4-Password") })
+            {
+                other.Get("Default.aspx?Guid=" + guid + "&action=del");
+                Assert.Contains(">n4-entry<", other.Page("Default.aspx"));
+            }
+            Assert.Equal(HttpStatusCode.Found, admin.Get("Default.aspx?Guid=" + guid + "&action=del").StatusCode);
+            Assert.DoesNotContain(">n4-entry<", admin.Page("Default.aspx"));
+        }
+    }
+}
