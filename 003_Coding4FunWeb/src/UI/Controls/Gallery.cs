@@ -219,7 +219,7 @@ namespace Coding4Fun.Web.UI.Controls
                                         GalleryImageCollection collection = galleries[i].Images;
                                         string imagePath = m_Server.MapPath(m_GalleryImageBaseUrl);
 
-                                        for(int j = 0;j < collection.Count;j++)
+                                        for(int j = collection.Count - 1;j >= 0;j--)
                                         {
                                             string filePath = Path.Combine(imagePath, collection[j].Url);
 
@@ -722,7 +722,7 @@ namespace Coding4Fun.Web.UI.Controls
         void WriteGalleryList(HtmlTextWriter writer, GalleryCollection galleries)
         {
             Pager<Coding4Fun.Web.Gallery.Gallery> pager = new Pager<Coding4Fun.Web.Gallery.Gallery>();
-            pager.PageSize = m_PageSize;
+            pager.PageSize = m_GalleryPageSize;
             pager.DataSource = galleries;
 
             writer.Write("<tr><td colspan=\"2\" class=\"TableHead\">");
