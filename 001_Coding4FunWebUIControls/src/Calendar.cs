@@ -64,7 +64,7 @@ namespace Coding4Fun.Web.UI.Controls
         private Color m_DayNameBgColor = ColorTranslator.FromHtml("");
         private Color m_DayNameColor = ColorTranslator.FromHtml("#808080");
         private Color m_DayBgColor = ColorTranslator.FromHtml("#EEEEEE");
-        private Color m_DayColor = ColorTranslator.FromHtml("333333");
+        private Color m_DayColor = ColorTranslator.FromHtml("#333333");
         private bool m_MondayAsFirstDay;
         /// <summary>
         /// Month to display
