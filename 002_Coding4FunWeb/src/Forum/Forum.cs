@@ -352,7 +352,7 @@ namespace Coding4Fun.Web.Forum
 		[Description("Gets/sets the AllowImages.")]
 		public bool AllowImages
 		{
-			get { return false; }
+			get { return m_AllowImages; }
 			set { m_AllowImages = value;}
 		}
 
