@@ -27,7 +27,7 @@ namespace Coding4Fun.Web
         public Collection<MembershipUser> GetUsers(int startIndex, int maxRows)
         {
             int totalRecords;
-            MembershipUserCollection usrs = Membership.GetAllUsers(startIndex, maxRows, out totalRecords);
+            MembershipUserCollection usrs = Membership.GetAllUsers(startIndex / maxRows, maxRows, out totalRecords);
 
             Collection<MembershipUser> coll = new Collection<MembershipUser>();
 
