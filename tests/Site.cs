@@ -44,8 +44,6 @@ namespace Coding4Fun.Web.Tests
             var start = new ProcessStartInfo("bash", Path.Combine(repo, "run")) { UseShellExecute = false, RedirectStandardOutput = true };
             start.EnvironmentVariables["SITE"] = Root;
             start.EnvironmentVariables["PORT"] = port.ToString();
-            foreach (string name in new[] { "MSBuildExtensionsPath", "MSBuildSDKsPath", "MSBUILD_EXE_PATH", "MSBuildLoadMicrosoftTargetsReadOnly" })
-                start.EnvironmentVariables.Remove(name);
             m_Run = Process.Start(start);
             m_Run.OutputDataReceived += (s, e) => { };
             m_Run.BeginOutputReadLine();
@@ -63,7 +61,7 @@ namespace Coding4Fun.Web.Tests
         {
             try
             {
-                return Get("Login.aspx").StatusCode == HttpStatusCode.OK;
+                return new Browser(this).Get("Login.aspx").StatusCode == HttpStatusCode.OK;
             }
             catch (AggregateException)
             {
@@ -109,11 +107,6 @@ namespace Coding4Fun.Web.Tests
         public void CreateMember(string name, string password, params string[] roles)
         {
             m_Runner.CreateMember(name, password, roles);
-        }
-
-        public HttpResponseMessage Get(string url, Browser browser = null)
-        {
-            return (browser ?? new Browser(this)).Get(url);
         }
     }
 
