@@ -1,4 +1,4 @@
-<%@ Page Language="C#" %>
+<%@ Page Language="C#" ValidateRequest="false" %>
 <%@ Import Namespace="Coding4Fun.Web.News" %>
 <%@ Import Namespace="System.Globalization" %>
 <script runat="server">
@@ -19,6 +19,7 @@
             entry.Subtitle = Request.Form["Subtitle"];
             entry.Teaser = Request.Form["Teaser"];
             entry.Text = Request.Form["Text"];
+            entry.Author = Request.Form["Author"];
             entry.PublishStartDate = DateTime.Parse(Request.Form["PublishStartDate"], CultureInfo.InvariantCulture);
             entry.PublishEndDate = DateTime.Parse(Request.Form["PublishEndDate"], CultureInfo.InvariantCulture);
             if (entry.Id == 0)
@@ -44,6 +45,7 @@
 <form method="post">
     <p>Title<br /><input type="text" name="Title" value="<%= Value(entry.Title) %>" /></p>
     <p>Subtitle<br /><input type="text" name="Subtitle" value="<%= Value(entry.Subtitle) %>" /></p>
+    <p>Author<br /><input type="text" name="Author" value="<%= Value(entry.Author) %>" /></p>
     <p>Teaser<br /><textarea name="Teaser" rows="3" cols="60"><%= HttpUtility.HtmlEncode(entry.Teaser) %></textarea></p>
     <p>Text<br /><textarea name="Text" rows="10" cols="60"><%= HttpUtility.HtmlEncode(entry.Text) %></textarea></p>
     <p>Publish from<br /><input type="text" name="PublishStartDate" value="<%= entry.PublishStartDate.ToString("yyyy-MM-dd") %>" /></p>

@@ -21,12 +21,12 @@ namespace Coding4Fun.Web.Tests
             return DateTime.Today.AddDays(offset).ToString("yyyy-MM-dd");
         }
 
-        static void Save(Browser admin, string url, string title, int start, int end)
+        static void Save(Browser admin, string url, string title, int start, int end, string author = "", string markup = "")
         {
             var answer = admin.Post(null, url, new Dictionary<string, string>
             {
-                { "Title", title }, { "Subtitle", title + " subtitle" }, { "Teaser", title + " teaser" }, { "Text", title + " text" },
-                { "PublishStartDate", Day(start) }, { "PublishEndDate", Day(end) },
+                { "Title", title }, { "Subtitle", title + " subtitle" }, { "Teaser", title + " teaser" + markup }, { "Text", title + " text" + markup },
+                { "Author", author }, { "PublishStartDate", Day(start) }, { "PublishEndDate", Day(end) },
             });
             Assert.Equal(HttpStatusCode.Found, answer.StatusCode);
             Assert.EndsWith("/Default.aspx", answer.Headers.Location.ToString());
@@ -88,10 +88,13 @@ namespace Coding4Fun.Web.Tests
             Save(admin, "EditNews.aspx", "n3-entry", 0, 1);
             string guid = GuidOf(admin.Page("Default.aspx"), "n3-entry");
             Assert.Contains("value=\"n3-entry\"", admin.Page("EditNews.aspx?Guid=" + guid));
-            Save(admin, "EditNews.aspx?Guid=" + guid, "n3-edited", 0, 1);
+            Save(admin, "EditNews.aspx?Guid=" + guid, "n3-edited", 0, 1, "Jane Roe", " <b>bold</b>");
             string page = admin.Page("Default.aspx");
             Assert.Equal(guid, GuidOf(page, "n3-edited"));
             Assert.DoesNotContain(">n3-entry<", page);
+            Assert.Contains("<p class=\"ArticleAuthor\">Jane Roe</p><p class=\"ArticleTeaser\">n3-edited teaser <b>bold</b></p>", page);
+            Assert.Contains("n3-edited text <b>bold</b>", admin.Page("Default.aspx?Guid=" + guid));
+            Assert.Contains("value=\"Jane Roe\"", admin.Page("EditNews.aspx?Guid=" + guid));
             Assert.Equal(HttpStatusCode.Found, new Browser(m_Site).Get("EditNews.aspx").StatusCode);
         }
 

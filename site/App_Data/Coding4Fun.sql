@@ -7,6 +7,7 @@ CREATE TABLE [NewsEntry] (
     [NewsEntrySubtitle] NVARCHAR(256) NULL,
     [NewsEntryText] NVARCHAR(4000) NULL,
     [NewsEntryTeaser] NVARCHAR(4000) NULL,
+    [NewsEntryAuthor] NVARCHAR(256) NULL,
     [NewsEntryPublishStartDate] DATETIME NULL,
     [NewsEntryPublishEndDate] DATETIME NULL,
     [NewsEntryModified] DATETIME NULL,

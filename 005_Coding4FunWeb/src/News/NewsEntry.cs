@@ -37,6 +37,7 @@ namespace Coding4Fun.Web.News
             m_Subtitle = (String)values[i++];
             m_Text = (String)values[i++];
             m_Teaser = (String)values[i++];
+            m_Author = (String)values[i++];
             m_PublishStartDate = (DateTime)values[i++];
             m_PublishEndDate = (DateTime)values[i++];
             m_Modified = new Nullable<DateTime>((DateTime)values[i++]);
