@@ -81,11 +81,17 @@ namespace Coding4Fun.Web.Tests
         public void ApplySavesEmailPasswordAndRoles()
         {
             m_Site.CreateMember("m4-member", "m4-Password");
-            m_Admin.Post(null, Handler + "?m=ShowDetails&p=m4-member", new Dictionary<string, string>
+            var answer = m_Admin.Post(null, Handler + "?m=ShowDetails&p=m4-member", new Dictionary<string, string>
             {
                 { "selElmId", "General" }, { "Email", "m4@example.org" }, { "Password", "m4-Changed" }, { "Confirmation", "m4-Other" },
+                { "FirstName", "Mia" }, { "LastName", "Four" }, { "City", "m4-City" }, { "Phone", "m4-Phone" },
                 { "RolesSelectedSave", "Members,Authors" }, { "Apply", "Apply" },
             });
+            Assert.Equal(HttpStatusCode.OK, answer.StatusCode);
+            string popup = m_Admin.Page(Handler + "?m=ShowDetails&p=m4-member");
+            Assert.Contains("Mia Four", popup);
+            Assert.Contains("name=\"City\" style=\"font-size: 11px;\" type=\"text\" style=\"width: 100%;\" value=\"m4-City\"", popup);
+            Assert.Contains("value=\"m4-Phone\"", popup);
             m_Site.As(null, () =>
             {
                 Assert.Equal("m4@example.org", Membership.GetUser("m4-member").Email);
@@ -94,10 +100,14 @@ namespace Coding4Fun.Web.Tests
             });
             m_Admin.Post(null, Handler + "?m=ShowDetails&p=m4-member", new Dictionary<string, string>
             {
-                { "Password", "m4-Changed" }, { "Confirmation", "m4-Changed" }, { "RolesSelectedSave", "Members" }, { "OK", "OK" },
+                { "Email", "m4@changed.example.org" }, { "Password", "m4-Changed" }, { "Confirmation", "m4-Changed" }, { "RolesSelectedSave", "Members" }, { "OK", "OK" },
             });
             new Browser(m_Site, "m4-member", "m4-Changed");
-            m_Site.As(null, () => Assert.Equal(new[] { "Members" }, Roles.GetRolesForUser("m4-member")));
+            m_Site.As(null, () =>
+            {
+                Assert.Equal("m4@changed.example.org", Membership.GetUser("m4-member").Email);
+                Assert.Equal(new[] { "Members" }, Roles.GetRolesForUser("m4-member"));
+            });
         }
 
         [Fact]

@@ -1,4 +1,4 @@
--- Tables of Mono's SQLite membership, role and profile providers, with the roles and the first administrator.
+-- Tables of Mono's SQLite membership and role providers and of the profile stand-in (stubs/profile), with the roles and the first administrator.
 CREATE TABLE Users (
     pId CHAR(36) NOT NULL PRIMARY KEY,
     Username VARCHAR(255) NOT NULL,
@@ -33,21 +33,12 @@ CREATE TABLE UsersInRoles (
     ApplicationName VARCHAR(255) NOT NULL,
     PRIMARY KEY (Username, Rolename, ApplicationName)
 );
-CREATE TABLE Profiles (
-    pId CHAR(36) NOT NULL PRIMARY KEY,
-    Username VARCHAR(255) NOT NULL,
+CREATE TABLE ProfileValues (
     ApplicationName VARCHAR(255) NOT NULL,
-    IsAnonymous BOOLEAN NULL,
-    LastActivityDate DATETIME NULL,
-    LastUpdatedDate DATETIME NULL,
-    UNIQUE (Username, ApplicationName, IsAnonymous)
-);
-CREATE TABLE ProfileData (
-    pId CHAR(36) NOT NULL PRIMARY KEY,
-    Profile CHAR(36) NOT NULL,
+    UserName VARCHAR(255) NOT NULL,
     Name VARCHAR(255) NOT NULL,
-    ValueString TEXT NULL,
-    ValueBinary BLOB NULL
+    Value TEXT NULL,
+    PRIMARY KEY (ApplicationName, UserName, Name)
 );
 
 INSERT INTO Roles (Rolename, ApplicationName) VALUES ('Administrators', 'Coding4Fun');

@@ -152,7 +152,6 @@ namespace Coding4Fun.Web
 				
 				if (request.Form["IsLockedOut"] == null && user.IsLockedOut) user.UnlockUser();
 				if (request.Form["IsApproved"] != null) user.IsApproved = true;
-				if (request.Form["Email"] != null) user.Email = HttpContext.Current.Server.HtmlEncode(request.Form["Email"]);
 				if (request.Form["Description"] != null) profile.SetPropertyValue("Description", HttpContext.Current.Server.HtmlEncode(request.Form["Description"]));
 				if (request.Form["Phone"] != null) profile.SetPropertyValue("Phone", HttpContext.Current.Server.HtmlEncode(request.Form["Phone"]));
 				if (request.Form["Prefix"] != null) profile.SetPropertyValue("Prefix", HttpContext.Current.Server.HtmlEncode(request.Form["Prefix"]));
@@ -181,6 +180,7 @@ namespace Coding4Fun.Web
 					}
 				}
 
+				if (request.Form["Email"] != null) user.Email = HttpContext.Current.Server.HtmlEncode(request.Form["Email"]);
 				Membership.UpdateUser(user);
 				
 				try
