@@ -63,6 +63,7 @@ namespace Coding4Fun.Web.Tests
             Assert.DoesNotContain("n1-past", page);
             Assert.DoesNotContain("EditNews.aspx", page);
             Assert.DoesNotContain("action=del", page);
+            Assert.Equal("utf-8", new Browser(m_Site).Get("Default.aspx").Content.Headers.ContentType.CharSet);
         }
 
         [Fact]
