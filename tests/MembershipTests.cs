@@ -50,13 +50,15 @@ namespace Coding4Fun.Web.Tests
         [Fact]
         public void AnAdministratorDeletesAMemberButNotHimself()
         {
-            m_Site.CreateMember("m2-gone", "m2-Password");
+            m_Site.CreateMember("m2-o'gone", "m2-Password");
             string all = m_Admin.Page(Handler + "?m=GetUsers&p=");
-            Assert.Contains("ajaxInnerHTML('DelUsers', 'm2-gone', 'memberList');", all);
+            Assert.Contains(">m2-o&#39;gone</a>", all);
+            Assert.Contains("ajaxInnerHTML('DelUsers', 'm2\\u002do\\u0027gone', 'memberList');", all);
             Assert.Contains("alert('You can not delete yourself.')", all);
             Assert.DoesNotContain("'DelUsers', 'admin'", all);
-            string after = m_Admin.Page(Handler + "?m=DelUsers&p=m2-gone");
-            Assert.DoesNotContain("m2-gone", after);
+            Assert.Contains("m2-o&#39;gone", m_Admin.Page(Handler + "?m=DelUsers&p=m2-o'gone"));
+            string after = m_Admin.Post(null, Handler + "?m=DelUsers&p=m2-o'gone", new Dictionary<string, string>()).Content.ReadAsStringAsync().Result;
+            Assert.DoesNotContain("m2-o", after);
             Assert.Contains(">admin</a>", after);
         }
 
@@ -75,6 +77,11 @@ namespace Coding4Fun.Web.Tests
             var image = m_Admin.Get(Handler + "?m=GetFile&p=Coding4Fun.Web.UI.Controls.Images.tab_a_left.gif");
             Assert.Equal("GIF8", System.Text.Encoding.ASCII.GetString(image.Content.ReadAsByteArrayAsync().Result, 0, 4));
             Assert.Contains("window.close()", m_Admin.Page(Handler + "?m=ShowDetails&p=nobody"));
+
+            m_Site.CreateMember("m3-o'brien", "m3-Password");
+            popup = m_Admin.Page(Handler + "?m=ShowDetails&p=m3-o'brien");
+            Assert.Contains("<td>m3-o&#39;brien</td>", popup);
+            Assert.Contains("location.href = '\\u002fMembershipManagementAjaxHandler\\u002eashx\\u003fm\\u003dShowDetails\\u0026p\\u003dm3\\u002do\\u0027brien&selElmId='", popup);
         }
 
         [Fact]
@@ -84,7 +91,7 @@ namespace Coding4Fun.Web.Tests
             var answer = m_Admin.Post(null, Handler + "?m=ShowDetails&p=m4-member", new Dictionary<string, string>
             {
                 { "selElmId", "General" }, { "Email", "m4@example.org" }, { "Password", "m4-Changed" }, { "Confirmation", "m4-Other" },
-                { "FirstName", "Mia" }, { "LastName", "Four" }, { "City", "m4-City" }, { "Phone", "m4-Phone" },
+                { "FirstName", "Mia" }, { "LastName", "Four" }, { "Description", "m4 \"boss\"" }, { "City", "m4-City" }, { "Phone", "m4-Phone" },
                 { "RolesSelectedSave", "Members,Authors" }, { "Apply", "Apply" },
             });
             Assert.Equal(HttpStatusCode.OK, answer.StatusCode);
@@ -92,6 +99,7 @@ namespace Coding4Fun.Web.Tests
             Assert.Contains("Mia Four", popup);
             Assert.Contains("name=\"City\" style=\"font-size: 11px;\" type=\"text\" style=\"width: 100%;\" value=\"m4-City\"", popup);
             Assert.Contains("value=\"m4-Phone\"", popup);
+            Assert.Contains("value=\"m4 &quot;boss&quot;\"", popup);
             m_Site.As(null, () =>
             {
                 Assert.Equal("m4@example.org", Membership.GetUser("m4-member").Email);

@@ -43,12 +43,12 @@ namespace Coding4Fun.Web
 				"<td style=\"height: 22px;width: 100%; background: " + color + ";\">" + 
 				"<a href=\"javascript: var w=window.open('MembershipManagementAjaxHandler.ashx?m=ShowDetails&p=" + 
 				System.Uri.EscapeDataString(user.UserName) + "','" + System.Uri.EscapeDataString(user.UserName) + 
-				"','width=400, height=425');\">" + user.UserName + "</a>" +
+				"','width=400, height=425');\">" + HttpUtility.HtmlEncode(user.UserName) + "</a>" +
 				"</td>" + 
 				"<td style=\"background: " + color + ";text-align:right;\">" +
 				"<a href=\"javascript: if(confirm('" + Resources.ReallyDeleteUser + 
 				"')){" + (HttpContext.Current.User.Identity.Name != user.UserName ?
-				"ajaxInnerHTML('DelUsers', '" + user.UserName + "', 'memberList');" : "alert('" + Resources.CanNotDeletYourself + "')") + 
+				"ajaxInnerHTML('DelUsers', '" + JScriptString(user.UserName) + "', 'memberList');" : "alert('" + Resources.CanNotDeletYourself + "')") + 
 				"}\"" +
 				"><img src=\"images/delete.gif\" alt\"delete\"/></a>" +
 				"</td>" + 
@@ -172,10 +172,10 @@ namespace Coding4Fun.Web
 						string token = user.ResetPassword();
 						user.ChangePassword(token, request.Form["Password"]);
 					}
-					catch(NotSupportedException ex)
+					catch(Exception ex)
 					{
 						buildString.Append("<script type=\"text/javascript\">\n//<![CDATA[\n<!--\n");
-						buildString.Append("alert('" + ex.Message + "');");
+						buildString.Append("alert('" + JScriptString(ex.Message) + "');");
 						buildString.Append("\n// -->\n//]]>\n</script>");
 					}
 				}
@@ -193,7 +193,7 @@ namespace Coding4Fun.Web
 					if (usersRoles.Length > 0)
 						Roles.RemoveUserFromRoles(user.UserName, usersRoles);
 
-					if (selectedRoles != null)
+					if (!String.IsNullOrEmpty(selectedRoles))
 					{
 						string[] newRoles = selectedRoles.Split(',');
 						Roles.AddUserToRoles(user.UserName, newRoles);
@@ -205,6 +205,7 @@ namespace Coding4Fun.Web
 				catch (Exception ex)
 				{
 					Trace.Write(ex.Message);
+					buildString.Append(JScriptBlock("alert('" + JScriptString(ex.Message) + "');\n"));
 				}
 
 				profile.Save();
@@ -218,15 +219,15 @@ namespace Coding4Fun.Web
 				else
 				{
 					buildString.Append("<script type=\"text/javascript\">\n//<![CDATA[\n<!--\n");
-					if (request.RawUrl.IndexOf("selElmId=") > -1)
+					if (request.RawUrl.IndexOf("&selElmId=") > -1)
 					{
 						string rawUrl = request.RawUrl.Substring(0, request.RawUrl.IndexOf("&selElmId="));
 
-						buildString.Append("location.href = '" + rawUrl + "&selElmId=" + JScriptString(selElement) + "';");
+						buildString.Append("location.href = '" + JScriptString(rawUrl) + "&selElmId=" + JScriptString(selElement) + "';");
 					}
 					else
 					{
-						buildString.Append("location.href = '" + request.RawUrl + "&selElmId=" + JScriptString(selElement) + "';");
+						buildString.Append("location.href = '" + JScriptString(request.RawUrl) + "&selElmId=" + JScriptString(selElement) + "';");
 					}
 					
 					buildString.Append("\n// -->\n//]]>\n</script>");
@@ -282,7 +283,7 @@ namespace Coding4Fun.Web
 			buildString.Append("<img src=\"" + HttpContext.Current.Request.Path + "?m=GetFile&p=Coding4Fun.Web.UI.Controls.Images.user.gif\" alt=\"user\" />");
 			buildString.Append("</td>");
 			buildString.Append("<td>");
-			buildString.Append(user.UserName);
+			buildString.Append(HttpUtility.HtmlEncode(user.UserName));
 			buildString.Append("</td>");
 			buildString.Append("</tr>");
 			buildString.Append("<tr>");
@@ -319,7 +320,7 @@ namespace Coding4Fun.Web
 			buildString.Append("<td>");
 			buildString.Append(Resources.Description);
 			buildString.Append("</td>");
-			buildString.Append("<td><input name=\"Description\" style=\"font-size: 11px;\" type=\"text\" style=\"width: 100%;\" value=\"" + HttpContext.Current.Server.HtmlDecode((string)profile["Description"]) + "\" /></td>");
+			buildString.Append("<td><input name=\"Description\" style=\"font-size: 11px;\" type=\"text\" style=\"width: 100%;\" value=\"" + HttpContext.Current.Server.HtmlEncode(HttpContext.Current.Server.HtmlDecode((string)profile["Description"])) + "\" /></td>");
 			buildString.Append("</tr>");
 
 			buildString.Append("<tr>");
@@ -457,21 +458,21 @@ namespace Coding4Fun.Web
 			buildString.Append("<td style=\"white-space: nowrap;\">");
 			buildString.Append(Resources.Prefix);
 			buildString.Append("</td>");
-			buildString.Append("<td width=\"100%\"><input name=\"Prefix\" style=\"font-size: 11px;\" type=\"text\" style=\"width: 100%;\" value=\"" + HttpContext.Current.Server.HtmlDecode((string)profile["Prefix"]) + "\" /></td>");
+			buildString.Append("<td width=\"100%\"><input name=\"Prefix\" style=\"font-size: 11px;\" type=\"text\" style=\"width: 100%;\" value=\"" + HttpContext.Current.Server.HtmlEncode(HttpContext.Current.Server.HtmlDecode((string)profile["Prefix"])) + "\" /></td>");
 			buildString.Append("</tr>");
 
 			buildString.Append("<tr>");
 			buildString.Append("<td style=\"white-space: nowrap;\">");
 			buildString.Append(Resources.FirstName);
 			buildString.Append("</td>");
-			buildString.Append("<td><input name=\"FirstName\" style=\"font-size: 11px;\" type=\"text\" style=\"width: 100%;\" value=\"" + HttpContext.Current.Server.HtmlDecode((string)profile["FirstName"]) + "\" /></td>");
+			buildString.Append("<td><input name=\"FirstName\" style=\"font-size: 11px;\" type=\"text\" style=\"width: 100%;\" value=\"" + HttpContext.Current.Server.HtmlEncode(HttpContext.Current.Server.HtmlDecode((string)profile["FirstName"])) + "\" /></td>");
 			buildString.Append("</tr>");
 			
 			buildString.Append("<tr>");
 			buildString.Append("<td style=\"white-space: nowrap;\">");
 			buildString.Append(Resources.LastName);
 			buildString.Append("</td>");
-			buildString.Append("<td><input name=\"LastName\" style=\"font-size: 11px;\" type=\"text\" style=\"width: 100%;\" value=\"" + HttpContext.Current.Server.HtmlDecode((string)profile["LastName"]) + "\" /></td>");
+			buildString.Append("<td><input name=\"LastName\" style=\"font-size: 11px;\" type=\"text\" style=\"width: 100%;\" value=\"" + HttpContext.Current.Server.HtmlEncode(HttpContext.Current.Server.HtmlDecode((string)profile["LastName"])) + "\" /></td>");
 			buildString.Append("</tr>");
 
 			buildString.Append("<tr>");
@@ -485,42 +486,42 @@ namespace Coding4Fun.Web
 			buildString.Append("<td style=\"white-space: nowrap;\">");
 			buildString.Append(Resources.AddressLine1);
 			buildString.Append("</td>");
-			buildString.Append("<td><input name=\"AddressLine1\" style=\"font-size: 11px;\" type=\"text\" style=\"width: 100%;\" value=\"" + HttpContext.Current.Server.HtmlDecode((string)profile["AddressLine1"]) + "\" /></td>");
+			buildString.Append("<td><input name=\"AddressLine1\" style=\"font-size: 11px;\" type=\"text\" style=\"width: 100%;\" value=\"" + HttpContext.Current.Server.HtmlEncode(HttpContext.Current.Server.HtmlDecode((string)profile["AddressLine1"])) + "\" /></td>");
 			buildString.Append("</tr>");
 
 			buildString.Append("<tr>");
 			buildString.Append("<td style=\"white-space: nowrap;\">");
 			buildString.Append(Resources.AddressLine2);
 			buildString.Append("</td>");
-			buildString.Append("<td><input name=\"AddressLine2\" style=\"font-size: 11px;\" type=\"text\" style=\"width: 100%;\" value=\"" + HttpContext.Current.Server.HtmlDecode((string)profile["AddressLine2"])+ "\" /></td>");
+			buildString.Append("<td><input name=\"AddressLine2\" style=\"font-size: 11px;\" type=\"text\" style=\"width: 100%;\" value=\"" + HttpContext.Current.Server.HtmlEncode(HttpContext.Current.Server.HtmlDecode((string)profile["AddressLine2"]))+ "\" /></td>");
 			buildString.Append("</tr>");
 
 			buildString.Append("<tr>");
 			buildString.Append("<td style=\"white-space: nowrap;\">");
 			buildString.Append(Resources.ZipCode);
 			buildString.Append("</td>");
-			buildString.Append("<td><input name=\"ZipCode\" style=\"font-size: 11px;\" type=\"text\" style=\"width: 100%;\" value=\"" + HttpContext.Current.Server.HtmlDecode((string)profile["ZipCode"]) + "\" /></td>");
+			buildString.Append("<td><input name=\"ZipCode\" style=\"font-size: 11px;\" type=\"text\" style=\"width: 100%;\" value=\"" + HttpContext.Current.Server.HtmlEncode(HttpContext.Current.Server.HtmlDecode((string)profile["ZipCode"])) + "\" /></td>");
 			buildString.Append("</tr>");
 
 			buildString.Append("<tr>");
 			buildString.Append("<td style=\"white-space: nowrap;\">");
 			buildString.Append(Resources.City);
 			buildString.Append("</td>");
-			buildString.Append("<td><input name=\"City\" style=\"font-size: 11px;\" type=\"text\" style=\"width: 100%;\" value=\"" + HttpContext.Current.Server.HtmlDecode((string)profile["City"]) + "\" /></td>");
+			buildString.Append("<td><input name=\"City\" style=\"font-size: 11px;\" type=\"text\" style=\"width: 100%;\" value=\"" + HttpContext.Current.Server.HtmlEncode(HttpContext.Current.Server.HtmlDecode((string)profile["City"])) + "\" /></td>");
 			buildString.Append("</tr>");
 
 			buildString.Append("<tr>");
 			buildString.Append("<td style=\"white-space: nowrap;\">");
 			buildString.Append(Resources.CountryState);
 			buildString.Append("</td>");
-			buildString.Append("<td><input name=\"CountryState\" style=\"font-size: 11px;\" type=\"text\" style=\"width: 100%;\" value=\"" + HttpContext.Current.Server.HtmlDecode((string)profile["CountryState"]) + "\" /></td>");
+			buildString.Append("<td><input name=\"CountryState\" style=\"font-size: 11px;\" type=\"text\" style=\"width: 100%;\" value=\"" + HttpContext.Current.Server.HtmlEncode(HttpContext.Current.Server.HtmlDecode((string)profile["CountryState"])) + "\" /></td>");
 			buildString.Append("</tr>");
 
 			buildString.Append("<tr>");
 			buildString.Append("<td style=\"white-space: nowrap;\">");
 			buildString.Append(Resources.Country);
 			buildString.Append("</td>");
-			buildString.Append("<td><input name=\"Country\" style=\"font-size: 11px;\" type=\"text\" style=\"width: 100%;\" value=\"" + HttpContext.Current.Server.HtmlDecode((string)profile["Country"]) + "\" /></td>");
+			buildString.Append("<td><input name=\"Country\" style=\"font-size: 11px;\" type=\"text\" style=\"width: 100%;\" value=\"" + HttpContext.Current.Server.HtmlEncode(HttpContext.Current.Server.HtmlDecode((string)profile["Country"])) + "\" /></td>");
 			buildString.Append("</tr>");
 
 			buildString.Append("<tr>");
@@ -533,7 +534,7 @@ namespace Coding4Fun.Web
 			buildString.Append("<td style=\"white-space: nowrap;\">");
 			buildString.Append(Resources.Phone);
 			buildString.Append("</td>");
-			buildString.Append("<td><input style=\"font-size: 11px;\" name=\"Phone\" type=\"text\" style=\"width: 100%;\" value=\"" + HttpContext.Current.Server.HtmlDecode((string)profile["Phone"]) + "\" /></td>");
+			buildString.Append("<td><input style=\"font-size: 11px;\" name=\"Phone\" type=\"text\" style=\"width: 100%;\" value=\"" + HttpContext.Current.Server.HtmlEncode(HttpContext.Current.Server.HtmlDecode((string)profile["Phone"])) + "\" /></td>");
 			buildString.Append("</tr>");
 
 			buildString.Append("</table>");
@@ -685,14 +686,14 @@ namespace Coding4Fun.Web
 			// Der ButtonBereich anfang
 
 			buildString.Append("<div style=\"font-size: 11px; position: absolute; left: 0px; top: 380px; width: 395px; text-align: right;\">");
-			if (request.RawUrl.IndexOf("selElmId") > -1)
+			if (request.RawUrl.IndexOf("&selElmId=") > -1)
 			{
 				string rawUrl = request.RawUrl.Substring(0, request.RawUrl.IndexOf("&selElmId="));
 
-				buildString.Append("<input type=\"button\" style=\"width: 80px;\" value=\"" + Resources.Refresh + "\" OnClick=\"location.href = '" + rawUrl + "&selElmId=' + document.getElementById('selElmId').value;\" />");
+				buildString.Append("<input type=\"button\" style=\"width: 80px;\" value=\"" + Resources.Refresh + "\" OnClick=\"location.href = '" + JScriptString(rawUrl) + "&selElmId=' + document.getElementById('selElmId').value;\" />");
 			}
 			else
-				buildString.Append("<input type=\"button\" style=\"width: 80px;\" value=\"" + Resources.Refresh + "\" OnClick=\"location.href = '" + request.RawUrl + "&selElmId=' + document.getElementById('selElmId').value;\" />");
+				buildString.Append("<input type=\"button\" style=\"width: 80px;\" value=\"" + Resources.Refresh + "\" OnClick=\"location.href = '" + JScriptString(request.RawUrl) + "&selElmId=' + document.getElementById('selElmId').value;\" />");
 
 			buildString.Append("<input type=\"button\" style=\"width: 80px;\" value=\"" + Resources.Cancle + "\" OnClick=\"window.close();\" />");
 			buildString.Append("<input type=\"submit\" style=\"width: 80px;\" name=\"Apply\" value=\"" + Resources.Apply + "\" />");

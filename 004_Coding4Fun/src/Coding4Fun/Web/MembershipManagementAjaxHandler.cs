@@ -45,17 +45,19 @@ namespace Coding4Fun.Web
                 switch (mode)
                 {
                     case "DelUsers":
-                        Membership.DeleteUser(param);
+                        if (context.Request.HttpMethod == "POST")
+                            Membership.DeleteUser(param);
                         context.Response.Write(md.GetMembers("*", 0));
                         break;
                     case "GetUsers":
                         string search = param;
                         int page = 1;
+                        int parsedPage;
 
-                        if (param.IndexOf("|") > -1)
+                        if (param.IndexOf("|") > -1 && int.TryParse(param.Split('|')[1], out parsedPage))
                         {
                             search = param.Split('|')[0];
-                            page = int.Parse(param.Split('|')[1]);
+                            page = parsedPage;
                         }
 
                         context.Response.Write(md.GetMembers(search, page));
@@ -65,10 +67,9 @@ namespace Coding4Fun.Web
                         break;
                     case "GetFile":
                         Assembly assembly = Assembly.GetExecutingAssembly();
-                        Stream stream = assembly.GetManifestResourceStream(param);
-
-                        System.Drawing.Image img = System.Drawing.Image.FromStream(stream);
-                        img.Save(context.Response.OutputStream, ImageFormat.Gif);
+                        using (Stream stream = assembly.GetManifestResourceStream(param))
+                        using (System.Drawing.Image img = System.Drawing.Image.FromStream(stream))
+                            img.Save(context.Response.OutputStream, ImageFormat.Gif);
 
                         context.Response.End();
                         break;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 using System.Resources;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Web;
 
 namespace System.Web.Utilities
@@ -30,6 +31,7 @@ namespace System.Web.Utilities
         /// <param name="assembly">The assembly.</param>
         /// <param name="isGlobalResource">if set to <c>true</c> [is global resource].</param>
         /// <returns></returns>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public static string GetResourceNamespace(Assembly assembly, bool isGlobalResource)
         {
             if (s_ResMgrPool.ContainsKey(assembly.GetName().Name) && String.IsNullOrEmpty(s_ResNsPool[assembly.GetName().Name]))
