@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
@@ -5,7 +6,9 @@ using System.IO;
 using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
+using System.Linq;
 using System.Text.RegularExpressions;
+using Coding4Fun.Web.Gallery;
 using Xunit;
 
 namespace Coding4Fun.Web.Tests
@@ -45,9 +48,9 @@ namespace Coding4Fun.Web.Tests
             }
         }
 
-        HttpResponseMessage Upload(string gallery, string type = "image/jpeg", int width = 640, int height = 480)
+        HttpResponseMessage Upload(string gallery, string type = "image/jpeg", int width = 640, int height = 480, string name = null)
         {
-            return m_Admin.Post(null, "Gallery.aspx?gallery=" + gallery + "&action=add", new Dictionary<string, string> { { "Title", "picture" } }, Image(type, width, height));
+            return m_Admin.Post(null, "Gallery.aspx?gallery=" + gallery + "&action=add", new Dictionary<string, string> { { "Title", "picture" } }, Image(type, width, height), name);
         }
 
         string Folder(string gallery)
@@ -113,6 +116,32 @@ namespace Coding4Fun.Web.Tests
             Assert.Contains("src=\"pics/" + Path.GetFileName(folder) + "/image1_s.jpg\"", list);
             Assert.Contains("1 images", list);
             Assert.Contains("g4-gallery description", list);
+
+            // The file keeps the extension of its type, whatever the name it was sent with.
+            Assert.Equal(HttpStatusCode.Found, Upload(gallery, name: "photo").StatusCode);
+            Assert.True(File.Exists(Path.Combine(folder, "image2.jpg")));
+            Assert.True(File.Exists(Path.Combine(folder, "image2_s.jpg")));
+        }
+
+        [Fact]
+        public void ImageCollectionsKeepTheirGalleryWhenAnImageIsSavedAndEnumerate()
+        {
+            Upload(Create("g10-first"));
+            Upload(Create("g10-second"));
+            m_Site.As(Site.Admin, () =>
+            {
+                Coding4Fun.Web.Gallery.Gallery gallery = new GalleryCollection().Single(g => g.Title == "g10-first");
+                GalleryImageCollection images = gallery.Images;
+                GalleryImage image = images.Create();
+                image.GalleryId = gallery.Id;
+                image.Title = "g10-image";
+                image.Url = images[0].Url;
+                image.Created = image.Modified = DateTime.Now;
+                image.Save();
+                Assert.Equal(2, images.Count);
+                Assert.All(images, i => Assert.Equal(gallery.Id, i.GalleryId));
+                Assert.Contains(new GalleryImageCollection(), i => i.Id == image.Id);
+            });
         }
 
         [Fact]
@@ -124,7 +153,7 @@ namespace Coding4Fun.Web.Tests
             string first = new Browser(m_Site).Page("Gallery.aspx?gallery=" + gallery);
             Assert.Equal(3, Regex.Matches(first, "Image #").Count);
             Assert.Contains("Image #1<", first);
-            Assert.Contains("width=720, height=1420", first);
+            Assert.Contains("width=420, height=820", first);
             Assert.Contains("Page=2", first);
             string second = new Browser(m_Site).Page("Gallery.aspx?gallery=" + gallery + "&Page=2");
             Assert.Contains("Image #4<", second);

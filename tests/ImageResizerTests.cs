@@ -99,6 +99,44 @@ namespace Coding4Fun.Web.Tests
         }
 
         [Fact]
+        public void GifAndPngSourcesTakeTheIndexedPath()
+        {
+            // A PNG keeps its transparency, which the RGB path drops.
+            string png = Path.Combine(m_Dir, "clear.png");
+            using (var bitmap = new Bitmap(40, 20, PixelFormat.Format32bppArgb))
+                bitmap.Save(png, ImageFormat.Png);
+            var stream = new MemoryStream();
+            new ImageResizer(png).Resize(50, stream);
+            stream.Position = 0;
+            using (var image = new Bitmap(stream))
+                Assert.Equal(0, image.GetPixel(5, 5).A);
+
+            // An 8-bit GIF, top half index 0 and bottom half index 1, scaled to another aspect.
+            string gif = Path.Combine(m_Dir, "halves.gif");
+            using (var bitmap = new Bitmap(40, 20, PixelFormat.Format8bppIndexed))
+            {
+                ColorPalette palette = bitmap.Palette;
+                palette.Entries[0] = Color.Red;
+                palette.Entries[1] = Color.Blue;
+                bitmap.Palette = palette;
+                BitmapData data = bitmap.LockBits(new Rectangle(0, 0, 40, 20), ImageLockMode.WriteOnly, PixelFormat.Format8bppIndexed);
+                byte[] bytes = new byte[data.Stride * 20];
+                for (int i = data.Stride * 10; i < bytes.Length; i++)
+                    bytes[i] = 1;
+                System.Runtime.InteropServices.Marshal.Copy(bytes, 0, data.Scan0, bytes.Length);
+                bitmap.UnlockBits(data);
+                bitmap.Save(gif, ImageFormat.Gif);
+            }
+            string scaled = Path.Combine(m_Dir, "scaled.gif");
+            new ImageResizer(gif).ResizeToGif(20, 40, scaled);
+            using (var image = new Bitmap(scaled))
+            {
+                Assert.Equal(Color.Red.ToArgb(), image.GetPixel(0, 19).ToArgb());
+                Assert.Equal(Color.Blue.ToArgb(), image.GetPixel(0, 20).ToArgb());
+            }
+        }
+
+        [Fact]
         public void AMissingFileIsRefused()
         {
             Assert.Throws<FileNotFoundException>(() => new ImageResizer(Path.Combine(m_Dir, "none.jpg")));

@@ -175,7 +175,7 @@ namespace Coding4Fun.Web.Tests
         }
 
         /// <summary>Posts a form as a browser does: the hidden fields of the page first shown, then the given fields.</summary>
-        public HttpResponseMessage Post(string formUrl, string url, Dictionary<string, string> fields, HttpContent file = null)
+        public HttpResponseMessage Post(string formUrl, string url, Dictionary<string, string> fields, HttpContent file = null, string fileName = null)
         {
             var values = new List<KeyValuePair<string, string>>();
             if (formUrl != null)
@@ -188,7 +188,7 @@ namespace Coding4Fun.Web.Tests
                 var multipart = new MultipartFormDataContent();
                 foreach (var value in values)
                     multipart.Add(new StringContent(value.Value), value.Key);
-                multipart.Add(file, "File", "upload" + (file.Headers.ContentType.MediaType == "image/png" ? ".png" : ".jpg"));
+                multipart.Add(file, "File", fileName ?? "upload" + (file.Headers.ContentType.MediaType == "image/png" ? ".png" : ".jpg"));
                 content = multipart;
             }
             return m_Client.PostAsync(m_Site.BaseUrl + url, content).Result;

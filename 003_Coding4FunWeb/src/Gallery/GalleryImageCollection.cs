@@ -9,13 +9,14 @@ namespace Coding4Fun.Web.Gallery
 	#endregion
 
 	/// <summary>
-	/// Collection of images read from the database; the parameterless constructor defers loading
-	/// until Count or the indexer is first read.
+	/// Collection of images read from the database: one gallery's, or with the parameterless
+	/// constructor every image.
 	/// </summary>
 	public class GalleryImageCollection : Collection<GalleryImage>
 	{
 		internal GalleryImageDataConnector Connector;
 		bool m_IsInitialised;
+		int m_GalleryId;
 
 		#region On Demand Methods
 		
@@ -28,13 +29,17 @@ namespace Coding4Fun.Web.Gallery
 		}
 		
 		/// <summary>
-		/// Appends the gallery's images without clearing first, so calling it twice duplicates
-		/// them.
+		/// Replaces the contents with the gallery's images, and keeps the gallery for later
+		/// refreshes.
 		/// </summary>
 		internal void RefreshCollection(int galleryId)
 		{
+			m_GalleryId = galleryId;
+
 			// ok.. get the items from the database
 			Collection<GalleryImage> items = Connector.GetItems("WHERE [GalleryImageGalleryId]=@GalleryId", new SqlParameter("GalleryId", galleryId));
+
+			Clear();
 
 			// loop through them
 			for (int i = 0; i < items.Count;i++ )
@@ -52,14 +57,21 @@ namespace Coding4Fun.Web.Gallery
 		public GalleryImageCollection()
 		{
 			Connector = new GalleryImageDataConnector();
+			RefreshCollection();
 		}
 
 		/// <summary>
-		/// Loads every image row without a gallery filter and replaces the current contents; item
-		/// saves call this too.
+		/// Replaces the current contents with the images of the collection's gallery, or with
+		/// every image row when it has none; item saves call this too.
 		/// </summary>
 		internal void RefreshCollection()
 		{
+			if (m_GalleryId != 0)
+			{
+				RefreshCollection(m_GalleryId);
+				return;
+			}
+
 			// ok.. get the items from the database
 			Collection<GalleryImage> items = Connector.GetItems();
 
@@ -98,9 +110,6 @@ namespace Coding4Fun.Web.Gallery
 			item = null;
 		}
 
-		/// <summary>
-		/// Hidden with new, so code holding the base type reads base.Count and skips the lazy load.
-		/// </summary>
 		public new int Count
 		{
 			get

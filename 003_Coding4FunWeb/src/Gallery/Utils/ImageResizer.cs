@@ -78,10 +78,10 @@ namespace Coding4Fun.Web.Gallery.Utils
                             byte* pSourcePixel;
                             byte* pTargetPixel;
 
-                            // The ratio comes from the widths only and is used for both axes. For
-                            // 800 wide scaled to 200, the ratio is 4, and target pixel (10,5)
-                            // reads source pixel (40,20).
+                            // Each axis has its own ratio. For 800x600 scaled to 200x300, the
+                            // ratios are 4 and 2, and target pixel (10,5) reads source pixel (40,10).
                             float ratio = (float) m_SourceBitmap.Width/m_ScaledBitmap.Width;
+                            float yRatio = (float) m_SourceBitmap.Height/m_ScaledBitmap.Height;
 
                             for( int y = 0; y < m_ScaledBitmap.Height; y++ )
                             {
@@ -93,7 +93,7 @@ namespace Coding4Fun.Web.Gallery.Utils
                                 for( int x = 0; x < m_ScaledBitmap.Width; x++ )
                                 {
                                     pSourcePixel = (byte*) sourceData.Scan0;
-                                    pSourcePixel += sourceData.Stride*(int) (y*ratio);
+                                    pSourcePixel += sourceData.Stride*(int) (y*yRatio);
                                     // At one byte per pixel, x*ratio is a byte offset within the
                                     // row.
                                     pSourcePixel += (int) (x*ratio);
@@ -263,7 +263,7 @@ namespace Coding4Fun.Web.Gallery.Utils
         public void Resize( int percentage, string filename )
         {
             // GIF and PNG sources take the indexed path. All other sources are redrawn as RGB.
-            if( m_ImageFormat == ImageFormat.Gif || m_ImageFormat == ImageFormat.Png )
+            if( m_ImageFormat.Equals( ImageFormat.Gif ) || m_ImageFormat.Equals( ImageFormat.Png ) )
                 ResizeIndexed( m_SourceBitmap.Width * percentage / 100, 0 );
             else
                 ResizeRgb( m_SourceBitmap.Width * percentage / 100, 0 );
@@ -273,7 +273,7 @@ namespace Coding4Fun.Web.Gallery.Utils
 
         public void Resize( int width, int height, string filename )
         {
-            if( m_ImageFormat == ImageFormat.Gif || m_ImageFormat == ImageFormat.Png )
+            if( m_ImageFormat.Equals( ImageFormat.Gif ) || m_ImageFormat.Equals( ImageFormat.Png ) )
                 ResizeIndexed( width, height );
             else
                 ResizeRgb( width, height );
@@ -287,7 +287,7 @@ namespace Coding4Fun.Web.Gallery.Utils
 
         public void Resize( int percentage, Stream stream )
         {
-            if( m_ImageFormat == ImageFormat.Gif || m_ImageFormat == ImageFormat.Png )
+            if( m_ImageFormat.Equals( ImageFormat.Gif ) || m_ImageFormat.Equals( ImageFormat.Png ) )
                 ResizeIndexed( m_SourceBitmap.Width * percentage / 100, 0 );
             else
                 ResizeRgb( m_SourceBitmap.Width * percentage / 100, 0 );
@@ -297,7 +297,7 @@ namespace Coding4Fun.Web.Gallery.Utils
 
         public void Resize( int width, int height, Stream stream )
         {
-            if( m_ImageFormat == ImageFormat.Gif || m_ImageFormat == ImageFormat.Png )
+            if( m_ImageFormat.Equals( ImageFormat.Gif ) || m_ImageFormat.Equals( ImageFormat.Png ) )
                 ResizeIndexed( width, height );
             else
                 ResizeRgb( width, height );

@@ -201,7 +201,7 @@ namespace Coding4Fun.Web.UI.Controls
                                                 File.Delete(Path.Combine(imagePath, images[j].ThumbnailUrl));
                                                 images.Delete(images[j]);
 
-                                                if (images.Count > 1)
+                                                if (images.Count > 0)
                                                 {
                                                     m_Response.Redirect(m_Request.Path + "?gallery=" + currentGallery);
                                                 }
@@ -385,7 +385,7 @@ namespace Coding4Fun.Web.UI.Controls
 
             do
             {
-                filename = Path.Combine(nrFolder, string.Format("image{0}{1}", j++, Path.GetExtension(postedFile.FileName).ToLowerInvariant()));
+                filename = Path.Combine(nrFolder, string.Format("image{0}.{1}", j++, m_Mime[postedFile.ContentType]));
             } while (File.Exists(filename));
 
             postedFile.SaveAs(filename);
@@ -477,7 +477,7 @@ namespace Coding4Fun.Web.UI.Controls
                     }
                     else
                     {
-                        resizer.ResizeToJpeg(135, image.IsWidescreen ? 200 : 181, thumbnailFilename);
+                        resizer.ResizeToJpeg(-1, image.IsWidescreen ? 200 : 181, thumbnailFilename);
                     }
                     break;
             }
@@ -663,7 +663,7 @@ namespace Coding4Fun.Web.UI.Controls
 
                 if (pager.DataSource[i].Width > pager.DataSource[i].Height && pager.DataSource[i].Width > 800)
                 {
-                    double scaleFactor = pager.DataSource[i].Width / (double)(pager.DataSource[i].Width * 0.7);
+                    double scaleFactor = pager.DataSource[i].Width / 800.0;
 
                     writer.Write((int)((pager.DataSource[i].Width / scaleFactor) + 20));
                     writer.Write(", height=");
@@ -671,7 +671,7 @@ namespace Coding4Fun.Web.UI.Controls
                 }
                 else if (pager.DataSource[i].Height > pager.DataSource[i].Width && pager.DataSource[i].Height > 800)
                 {
-                    double scaleFactor = pager.DataSource[i].Height / (double)(pager.DataSource[i].Height * 0.7);
+                    double scaleFactor = pager.DataSource[i].Height / 800.0;
 
                     writer.Write((int)((pager.DataSource[i].Width / scaleFactor) + 20));
                     writer.Write(", height=");
