@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Text.RegularExpressions;
+using Coding4Fun.Web.News;
 using Xunit;
 
 namespace Coding4Fun.Web.Tests
@@ -97,6 +98,17 @@ namespace Coding4Fun.Web.Tests
             Assert.Contains("n3-edited text <b>bold</b>", admin.Page("Default.aspx?Guid=" + guid));
             Assert.Contains("value=\"Jane Roe\"", admin.Page("EditNews.aspx?Guid=" + guid));
             Assert.Equal(HttpStatusCode.Found, new Browser(m_Site).Get("EditNews.aspx").StatusCode);
+
+            m_Site.As(Site.Admin, () =>
+            {
+                var news = new NewsEntryCollection();
+                int count = news.Count;
+                NewsEntry entry = news.Create();
+                entry.Title = "n3-library";
+                entry.PublishStartDate = entry.PublishEndDate = DateTime.Today;
+                entry.Save();
+                Assert.Equal(count + 1, news.Count);
+            });
         }
 
         [Fact]
@@ -111,7 +123,10 @@ namespace Coding4Fun.Web.Tests
                 other.Get("Default.aspx?Guid=" + guid + "&action=del");
                 Assert.Contains(">n4-entry<", other.Page("Default.aspx"));
             }
-            Assert.Equal(HttpStatusCode.Found, admin.Get("Default.aspx?Guid=" + guid + "&action=del").StatusCode);
+            Assert.Contains("action=del\" onclick=\"var f = document.createElement('form'); f.method = 'post';", admin.Page("Default.aspx"));
+            admin.Get("Default.aspx?Guid=" + guid + "&action=del");
+            Assert.Contains(">n4-entry<", admin.Page("Default.aspx"));
+            Assert.Equal(HttpStatusCode.Found, admin.Post(null, "Default.aspx?Guid=" + guid + "&action=del", new Dictionary<string, string>()).StatusCode);
             Assert.DoesNotContain(">n4-entry<", admin.Page("Default.aspx"));
         }
     }

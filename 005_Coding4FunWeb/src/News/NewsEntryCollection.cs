@@ -23,6 +23,7 @@ namespace Coding4Fun.Web.News
             DateTime today = DateTime.Now;
             Collection<NewsEntry> NewsEntryList = Connector.GetItems("WHERE [NewsEntryPublishStartDate]<=@CurrentDate AND [NewsEntryPublishEndDate]>=@CurrentDate ORDER BY [NewsEntryPublishStartDate] DESC", new SqlParameter("@CurrentDate", new DateTime(today.Year, today.Month, today.Day)));
 
+            this.Clear();
             for (int i = 0; i < NewsEntryList.Count; ++i)
             {
                 NewsEntry item = NewsEntryList[i];

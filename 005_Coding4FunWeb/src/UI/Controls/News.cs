@@ -36,16 +36,17 @@ namespace Coding4Fun.Web.UI.Controls
             NewsEntryCollection myNews = new NewsEntryCollection();
 
             bool details = false;
+            Guid guid;
 
             // Detailansicht
-            if (Page.Request.QueryString["Guid"] != null)
+            if (Page.Request.QueryString["Guid"] != null && Guid.TryParse(Page.Request.QueryString["Guid"], out guid))
             {
                 for (int i = 0; i < myNews.Count; ++i)
                 {
-                    if ((myNews[i].Guid == new Guid(Page.Request.QueryString["Guid"])))
+                    if ((myNews[i].Guid == guid))
                     {
                         // soll datensatz gelöscht werden?
-                        if (Page.Request.QueryString["action"] == "del" && Page.User.IsInRole("Administrators"))
+                        if (Page.Request.QueryString["action"] == "del" && Page.Request.HttpMethod == "POST" && Page.User.IsInRole("Administrators"))
                         {
                             myNews.Delete(myNews[i]);
                             // neu aufrufen, ohne GET Parameter
@@ -111,7 +112,7 @@ namespace Coding4Fun.Web.UI.Controls
                     if (Page.User.IsInRole("Administrators"))
                     {
                         writer.Write(" <a href=\"" + new Control().ResolveUrl(m_EditPage) + "?Guid=" + myNews[i].Guid + "\" >Bearbeiten</a>");
-                        writer.Write(" <a href=\"?Guid=" + myNews[i].Guid + "&amp;action=del\" >Löschen</a>");
+                        writer.Write(" <a href=\"?Guid=" + myNews[i].Guid + "&amp;action=del\" onclick=\"var f = document.createElement('form'); f.method = 'post'; f.action = this.href; document.body.appendChild(f); f.submit(); return false;\" >Löschen</a>");
                     }
                     writer.Write("</p>");
                 }
