@@ -123,10 +123,19 @@ namespace Coding4Fun.Web.Tests
             });
             m_Site.As(Site.Admin, () =>
             {
-                var forums = new ForumCollection(Categories(new ForumCategoryCollection()).Single(c => c.Title == "f2-category").Id);
+                int id = Categories(new ForumCategoryCollection()).Single(c => c.Title == "f2-category").Id;
+                var forums = new ForumCollection(id);
                 int count = forums.Count;
+                forums.RefreshCollection(id);
+                Assert.Equal(count, forums.Count);
                 forums.Delete(forums[0]);
                 Assert.Equal(count - 1, forums.Count);
+                ForumItem added = forums.Create();
+                added.Title = "f2-added";
+                added.CategoryId = id;
+                added.Save();
+                Assert.Equal(new[] { id }, Enumerable.Range(0, forums.Count).Select(i => forums[i].CategoryId).Distinct());
+                Assert.Equal(count, forums.Count);
             });
         }
 

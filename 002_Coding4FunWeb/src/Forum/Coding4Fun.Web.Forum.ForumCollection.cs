@@ -46,6 +46,13 @@ namespace Coding4Fun.Web.Forum
 
 		public void RefreshCollection()
 		{
+            // A collection of one category refreshes that category only.
+            if (m_Id != 0)
+            {
+                this.RefreshCollection(m_Id);
+                return;
+            }
+
             Collection<Forum> forums = this.Connector.GetItems();
             this.Clear();
             for (int i = 0; i < forums.Count; i++)
@@ -114,6 +121,7 @@ namespace Coding4Fun.Web.Forum
                 forums = this.Connector.GetItems(sb.ToString(), p);
             }
 
+            this.Clear();
             for (int i = 0; i < forums.Count; i++)
             {
                 Forum f = forums[i];

@@ -193,7 +193,7 @@ namespace Coding4Fun.Web.Forum
 			}
 
 			sb.Replace("\n", "<br/>");
-			Regex regexCode2 = new Regex(@"<pre>+(.)*<\/pre>",RegexOptions.None);
+			Regex regexCode2 = new Regex(@"<pre>+(.)*?<\/pre>",RegexOptions.None);
 			MatchCollection mi2 = regexCode2.Matches(sb.ToString());
 			for(int i = 0; i != mi2.Count; i++)
 			{
@@ -207,7 +207,7 @@ namespace Coding4Fun.Web.Forum
 				sb.Replace(":-O", @"<img src=""" + imagePath + @"omg_smile.gif"" alt=""smile"" />");
 				sb.Replace(":-P", @"<img src=""" + imagePath + @"tounge_smile.gif"" alt=""smile"" />");
 				sb.Replace(";-)", @"<img src=""" + imagePath + @"wink_smile.gif"" alt=""smile"" />");
-				sb.Replace(";)", @"<img src=""" + imagePath + @"wink_smile.gif"" alt=""smile"" />");
+				sb = new StringBuilder(Regex.Replace(sb.ToString(), @"(?<!&#?\w+);\)", @"<img src=""" + imagePath + @"wink_smile.gif"" alt=""smile"" />"));
 				sb.Replace(":-(", @"<img src=""" + imagePath + @"sad_smile.gif"" alt=""smile"" />");
 				sb.Replace(":(", @"<img src=""" + imagePath + @"sad_smile.gif"" alt=""smile"" />");
 				sb.Replace(":-S", @"<img src=""" + imagePath + @"confused_smile.gif"" alt=""smile"" />");
@@ -217,7 +217,7 @@ namespace Coding4Fun.Web.Forum
 				sb.Replace(":-$", @"<img src=""" + imagePath + @"embaressed_smile.gif"" alt=""smile"" />");
 				sb.Replace("(H)", @"<img src=""" + imagePath + @"shades_smile.gif"" alt=""smile"" />");
 				sb.Replace(":-@", @"<img src=""" + imagePath + @"angry_smile.gif"" alt=""smile"" />");
-				sb.Replace("(A)", @"<img src=""" + imagePath + @"angry_smile.gif"" alt=""smile"" />");
+				sb.Replace(":@", @"<img src=""" + imagePath + @"angry_smile.gif"" alt=""smile"" />");
 				sb.Replace("(6)", @"<img src=""" + imagePath + @"devil_smile.gif"" alt=""smile"" />");
 				sb.Replace("(A)", @"<img src=""" + imagePath + @"angel_smile.gif"" alt=""smile"" />");
 			}

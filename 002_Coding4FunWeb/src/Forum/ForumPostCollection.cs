@@ -56,7 +56,7 @@ namespace Coding4Fun.Web.Forum
 			}
 			else if (m_OnlyTreads)
 			{
-				list = Connector.GetItems("WHERE [ForumPostForumId]=@ForumPostForumId AND [ForumPostParentId]=0 ORDER BY [ForumPostCreated] DESC", new SqlParameter("@ForumPostForumId", m_ForumId));
+				list = Connector.GetItems("WHERE [ForumPostParentId]=0 ORDER BY [ForumPostCreated] DESC", new SqlParameter[0]);
 			}
 			else
 			{
