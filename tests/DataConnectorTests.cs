@@ -63,6 +63,7 @@ namespace Coding4Fun.Web.Tests
 
                 var page = connector.GetItems(before + 2, 2);
                 Assert.Equal(new[] { ids[1], ids[2] }, page.Select(g => g.Id).ToArray());
+                Assert.Empty(connector.GetItems(before + 10, 2));
                 Assert.Null(connector.GetItemById(-5));
                 Assert.Null(connector.GetItemByGuid(Guid.NewGuid()));
             });

@@ -79,6 +79,7 @@ namespace Coding4Fun.Web.Tests
             Assert.StartsWith("1 | <a href=\"/x.aspx?Page=2\">2</a>", links);
             Assert.Contains(">...</a>", links);
             Assert.DoesNotContain("Page=100\"", links);
+            Assert.StartsWith("<a href=\"/x.aspx?Page=1\">1</a> | ", Page("Page=5", 6, 1).LinksToPages());
         }
     }
 }

@@ -193,10 +193,10 @@ namespace Coding4Fun.Data
                         Int32 count = 0;
                         while (reader.Read())
                         {
-                            //used to only get the rows we need
+                            //used to only get the rows we need; past the last row the page is empty
                             for (int i = 0; count == 0 && i < startIndex - 1; i++)
                             {
-                                reader.Read();
+                                if (!reader.Read()) return returnValue;
                             }
 
                             object[] data = new object[reader.FieldCount];

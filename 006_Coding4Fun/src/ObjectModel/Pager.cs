@@ -14,7 +14,7 @@ namespace Coding4Fun.ObjectModel
         public Pager()
         {
             // A Page value that is not a number is written to the trace and ignored, which leaves
-            // the -1 sentinel to be turned into page 1.
+            // the -1 sentinel to be turned into page 1, as is a Page value below 1.
             if (HttpContext.Current.Request["Page"] != null)
                 try
                 {
@@ -25,7 +25,7 @@ namespace Coding4Fun.ObjectModel
                     Trace.Write(ex.ToString());
                 }
 
-            if (m_CurrentPage == -1)
+            if (m_CurrentPage < 1)
                 m_CurrentPage = 1;
         }
 
@@ -263,7 +263,7 @@ namespace Coding4Fun.ObjectModel
                     isForwardPass = true;
                 }
 
-                if (isAddingDotes)
+                if (isAddingDotes && position > 0)
                 {
                     LinksBefore.Add("<a href=\"" + GetUrl(url, position) + "\">...</a> | ");
                 }
@@ -300,6 +300,10 @@ namespace Coding4Fun.ObjectModel
                 {
                     url = url.Replace(res.ToString(), "");
                 }
+
+                // When the first parameter was removed, the next one takes over its "?".
+                if (url.IndexOf("?") == -1 && url.IndexOf("&") > -1)
+                    url = url.Substring(0, url.IndexOf("&")) + "?" + url.Substring(url.IndexOf("&") + 1);
             }
 
             // The URL is HTML-encoded for use in an attribute, which is why the added separator is
@@ -342,14 +346,14 @@ namespace Coding4Fun.ObjectModel
             // Finds the first object to show on the current page.
             m_FirstToShow = (m_CurrentPage * m_PageSize) - m_PageSize;
 
-            // The page size is overwritten here when the remaining records do not fill a page, and
-            // that smaller size stays for later reads of PageSize and later assignments of
-            // DataSource.
+            // A smaller size is used for this page when the remaining records do not fill it;
+            // PageSize itself stays as it was set.
+            int pageSize = m_PageSize;
             if (dataSource.Count < (FirstToShow + m_PageSize))
-                m_PageSize = dataSource.Count;
+                pageSize = dataSource.Count;
 
             // Finds the last object to show on the current page.
-            m_LastToShow = m_FirstToShow + m_PageSize;
+            m_LastToShow = m_FirstToShow + pageSize;
 
             // On the last page the end index is the total count, so a short final page stops at
             // the last record.
