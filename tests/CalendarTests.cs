@@ -87,6 +87,19 @@ namespace Coding4Fun.Web.Tests
         }
 
         [Fact]
+        public void CulturesWithAnotherCalendarOrShortMonthNamesShowTheGregorianMonth()
+        {
+            m_Site.As(Site.Admin, () =>
+            {
+                // December 2026 starts on a Tuesday.
+                string thai = Render(new CalendarControl { Language = "th-TH", Month = 12, Year = 2026, DayNameFormat = CalendarControl.DayNamesFormats.Fullname });
+                Assert.Equal(new[] { "", "1" }, new ArraySegment<string>(Days(thai), 0, 2));
+                Assert.Contains("?date=" + new DateTime(2026, 12, 1).ToShortDateString() + "\"", thai);
+                Assert.Contains("3月 2026", Render(new CalendarControl { Language = "ja-JP", Month = 3, Year = 2026 }));
+            });
+        }
+
+        [Fact]
         public void AdministratorsGetDayLinksToTheDetailPage()
         {
             m_Site.As(Site.Admin, () =>
@@ -108,7 +121,7 @@ namespace Coding4Fun.Web.Tests
             m_Site.As(null, () =>
             {
                 var calendar = new CalendarControl { Language = "en-US", Month = 2, Year = 2026 };
-                calendar.Links.Add("2026214", "<a href=\"party.aspx\">Party</a>");
+                calendar.Links.Add("20260214", "<a href=\"party.aspx\">Party</a>");
                 string[] cells = Regex.Split(Render(calendar), "</td>");
                 Assert.Contains(cells, cell => cell.Contains(">14<br/>") && cell.Contains("Party"));
                 Assert.Single(cells, cell => cell.Contains("Party"));

@@ -105,7 +105,7 @@ namespace Coding4Fun.Web.UI.Controls
             set { this.m_FirstDate = value; }
         }
         /// <summary>
-        /// Links to be shown in the calendar. Format of the key "Year Month Day" (2005123). The value should be html.
+        /// Links to be shown in the calendar. Format of the key "Year Month Day", month and day in two digits (20051203). The value should be html.
         /// </summary>
         public Dictionary<string, string> Links
         {
@@ -327,7 +327,11 @@ namespace Coding4Fun.Web.UI.Controls
         private string Show()
         {
             CultureInfo CurrentCulture = new CultureInfo(m_Language);
-            System.Globalization.Calendar UsedCalendar = CurrentCulture.Calendar;
+            // Year, month and day are Gregorian, as DateTime.Today and DaysInMonth are, whatever
+            // the culture's own calendar.
+            System.Globalization.Calendar UsedCalendar = new GregorianCalendar();
+            int dateMonth = m_Month;
+            int dateYear = m_Year;
             // A "y" or "m" value in the query string overrides any year or month set by properties
             // or Date. This is how the previous and next links below change month. int.Parse
             // throws on non-numeric input, and an out-of-range month makes DaysInMonth throw.
@@ -339,18 +343,18 @@ namespace Coding4Fun.Web.UI.Controls
             {
                 m_Month = int.Parse(HttpContext.Current.Request.QueryString["m"]);
             }
-            // Today is highlighted only when the page shows the current month. When another month
-            // is shown, the day passed in through Date stays highlighted. The default of -1
-            // matches no day.
+            // Today is highlighted only when the page shows the current month, and the day passed
+            // in through Date only in its own month. The default of -1 matches no day.
+            if (m_Month != dateMonth || m_Year != dateYear)
+            {
+                m_CurrentDay = -1;
+            }
             if ((DateTime.Today.Month == m_Month && DateTime.Today.Year == m_Year))
             {
                 m_CurrentDay = DateTime.Today.Day;
             }
             int firstDay = 1;
             int daysInMonth = DateTime.DaysInMonth(m_Year, m_Month);
-            // The date is built from m_Year and m_Month as values in the culture's own calendar.
-            // DaysInMonth above always uses the Gregorian calendar, so the two only agree when the
-            // culture's calendar is Gregorian.
             DateTime cDate = new DateTime(m_Year, m_Month, firstDay, 0, 0, 0, 0, UsedCalendar);
             int firstDayWeekDay = Convert.ToInt32(cDate.DayOfWeek);
             StringBuilder page = new StringBuilder();
@@ -360,12 +364,12 @@ namespace Coding4Fun.Web.UI.Controls
             // The back link is only written when FirstDate is earlier than the first of the shown
             // month. Otherwise the previous month's name is shown as plain text. The default
             // FirstDate of 0001-01-01 means the link is always shown. The month name is cut to 3
-            // characters, so a culture with a shorter month name would throw here.
-            page.Append("	<td style=\"padding:" + m_Cellpadding + "px;\" colspan=\"1\" height=\"25\" align=\"left\"><font size=\"" + m_FontSize + "\" " + Style() + ">&nbsp;" + (m_FirstDate < currentDate ? ("<a href=\"" + m_BaseUrl + "?m=" + currentDate.AddMonths(-1).Month + "&amp;y=" + currentDate.AddMonths(-1).Year + "\" style=\"color: " + ColorTranslator.ToHtml(m_MonthNameColor) + "\" target=\"" + m_LinkTarget + "\">" + MonthName(currentDate.AddMonths(-1).Month).Substring(0, 3) + "</a></font></td>\n") : MonthName(currentDate.AddMonths(-1).Month).Substring(0, 3) + "</font></td>\n"));
+            // characters, after padding a shorter one with spaces.
+            page.Append("	<td style=\"padding:" + m_Cellpadding + "px;\" colspan=\"1\" height=\"25\" align=\"left\"><font size=\"" + m_FontSize + "\" " + Style() + ">&nbsp;" + (m_FirstDate < currentDate ? ("<a href=\"" + m_BaseUrl + "?m=" + currentDate.AddMonths(-1).Month + "&amp;y=" + currentDate.AddMonths(-1).Year + "\" style=\"color: " + ColorTranslator.ToHtml(m_MonthNameColor) + "\" target=\"" + m_LinkTarget + "\">" + MonthName(currentDate.AddMonths(-1).Month).PadRight(3).Substring(0, 3) + "</a></font></td>\n") : MonthName(currentDate.AddMonths(-1).Month).PadRight(3).Substring(0, 3) + "</font></td>\n"));
             page.Append("	<td colspan=\"5\" height=\"25\" align=\"center\" style=\"padding:" + m_Cellpadding + "px;\" ><font face=\"" + m_Font + "\" size=\"" + m_MonthNameFontSize + "\" color=\"" + ColorTranslator.ToHtml(m_MonthNameColor) + "\" style=\"font-size: " + m_MonthNameCssFontSize + ";\">" + MonthName(m_Month) + " " + m_Year + "</font></td>\n");
             // The forward link has no upper limit, unlike the back link. AddMonths handles the
             // rollover from December to January of the next year.
-            page.Append("	<td colspan=\"1\" height=\"25\" align=\"right\" style=\"padding:" + m_Cellpadding + "px;\" ><font size=\"" + m_FontSize + "\" " + Style() + "><a href=\"" + m_BaseUrl + "?m=" + currentDate.AddMonths(1).Month + "&amp;y=" + currentDate.AddMonths(1).Year + "\" style=\"color: " + ColorTranslator.ToHtml(m_MonthNameColor) + "\" target=\"" + m_LinkTarget + "\">" + MonthName(currentDate.AddMonths(1).Month).Substring(0, 3) + "</a>&nbsp;</font></td>\n");
+            page.Append("	<td colspan=\"1\" height=\"25\" align=\"right\" style=\"padding:" + m_Cellpadding + "px;\" ><font size=\"" + m_FontSize + "\" " + Style() + "><a href=\"" + m_BaseUrl + "?m=" + currentDate.AddMonths(1).Month + "&amp;y=" + currentDate.AddMonths(1).Year + "\" style=\"color: " + ColorTranslator.ToHtml(m_MonthNameColor) + "\" target=\"" + m_LinkTarget + "\">" + MonthName(currentDate.AddMonths(1).Month).PadRight(3).Substring(0, 3) + "</a>&nbsp;</font></td>\n");
             page.Append("   </tr>\n");
             page.Append("   <tr bgcolor=\"" + ColorTranslator.ToHtml(m_DayNameBgColor) + "\">\n");
             for (int i = 1; i < 8; i++)
@@ -405,10 +409,9 @@ namespace Coding4Fun.Web.UI.Controls
                         page.Append("        <td height=\"" + cellHeight + "\" style=\"padding:" + m_Cellpadding + "px;\"><font size=\"" + m_FontSize + "\" " + Style() + " color=\"" + ColorTranslator.ToHtml(m_DayColor) + "\">&nbsp;</font></td>\n");
                     }
                 }
-                // Builds the Links key by concatenating year, month and day without padding. For
-                // example, 2005, 12 and 3 give "2005123". Different dates can produce the same
-                // key: 2005-1-11 and 2005-11-1 both give "2005111".
-                string dayKey = Convert.ToString(m_Year) + Convert.ToString(m_Month) + Convert.ToString(i);
+                // Builds the Links key from year, month and day, month and day padded to two digits.
+                // For example, 2005, 12 and 3 give "20051203", so no two dates share a key.
+                string dayKey = Convert.ToString(m_Year) + m_Month.ToString("00") + i.ToString("00");
                 DateTime dayDate = new DateTime(m_Year, m_Month, i, 0, 0, 0, 0, UsedCalendar);
                 if ((i == m_CurrentDay))
                 {
