@@ -32,14 +32,13 @@ namespace Coding4Fun.Web.Forum
 			this.Clear();
 			for (int i = 0; i < list.Count; i++)
 			{
-				ForumCategory temp = list[i];
-				base.Add(temp);
+				base.Add(list[i]);
 			}
 			m_IsInitialised = true;
 		}
 
-		private void Add(ForumCategory forum) { }
-		private void Remove(ForumCategory forum) { }
+		private void Add(ForumCategory category) { }
+		private void Remove(ForumCategory category) { }
 
 		public void Delete(ForumCategory item)
 		{

@@ -57,8 +57,7 @@ namespace Coding4Fun.Web.Forum
             this.Clear();
             for (int i = 0; i < forums.Count; i++)
             {
-                Forum f = forums[i];
-                base.Add(f);
+                base.Add(forums[i]);
             }
             m_IsInitialised = true;
 		}
@@ -124,8 +123,7 @@ namespace Coding4Fun.Web.Forum
             this.Clear();
             for (int i = 0; i < forums.Count; i++)
             {
-                Forum f = forums[i];
-                base.Add(f);
+                base.Add(forums[i]);
             }
             m_IsInitialised = true;
         }

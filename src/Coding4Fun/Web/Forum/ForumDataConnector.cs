@@ -139,21 +139,21 @@ OR
 			rt.Add(new SqlParameter("@ForumGuid", item.Guid));
 			// A SqlParameter whose Value is null is treated as not supplied and the command fails.
 			// DBNull.Value stores SQL NULL instead.
-			rt.Add(new SqlParameter("@ForumTitle", item.Title == null ? (object)System.DBNull.Value : (object)item.Title));
-			rt.Add(new SqlParameter("@ForumLanguage", item.Language == null ? (object)System.DBNull.Value : (object)item.Language));
-			rt.Add(new SqlParameter("@ForumDescription", item.Description == null ? (object)System.DBNull.Value : (object)item.Description));
-			rt.Add(new SqlParameter("@ForumModerator", item.Moderator == null ? (object)System.DBNull.Value : (object)item.Moderator));
-			rt.Add(new SqlParameter("@ForumAccessRoles", item.AccessRoles == null ? (object)System.DBNull.Value : (object)item.AccessRoles));
-			rt.Add(new SqlParameter("@ForumPublishRoles", item.PublishRoles == null ? (object)System.DBNull.Value : (object)item.PublishRoles));
+			rt.Add(new SqlParameter("@ForumTitle", item.Title == null ? (object)System.DBNull.Value : item.Title));
+			rt.Add(new SqlParameter("@ForumLanguage", item.Language == null ? (object)System.DBNull.Value : item.Language));
+			rt.Add(new SqlParameter("@ForumDescription", item.Description == null ? (object)System.DBNull.Value : item.Description));
+			rt.Add(new SqlParameter("@ForumModerator", item.Moderator == null ? (object)System.DBNull.Value : item.Moderator));
+			rt.Add(new SqlParameter("@ForumAccessRoles", item.AccessRoles == null ? (object)System.DBNull.Value : item.AccessRoles));
+			rt.Add(new SqlParameter("@ForumPublishRoles", item.PublishRoles == null ? (object)System.DBNull.Value : item.PublishRoles));
 			// Value-type fields are never null, so they are bound directly.
 			rt.Add(new SqlParameter("@ForumCategoryId", item.CategoryId));
 			rt.Add(new SqlParameter("@ForumAllowEmoticons", item.AllowEmoticons));
 			rt.Add(new SqlParameter("@ForumAllowImages", item.AllowImages));
 			rt.Add(new SqlParameter("@ForumAllowFormating", item.AllowFormating));
 			rt.Add(new SqlParameter("@ForumCreated", item.Created));
-			rt.Add(new SqlParameter("@ForumCreatedBy", item.CreatedBy == null ? (object)System.DBNull.Value : (object)item.CreatedBy));
+			rt.Add(new SqlParameter("@ForumCreatedBy", item.CreatedBy == null ? (object)System.DBNull.Value : item.CreatedBy));
 			rt.Add(new SqlParameter("@ForumModified", item.Modified));
-			rt.Add(new SqlParameter("@ForumModifiedBy", item.ModifiedBy == null ? (object)System.DBNull.Value : (object)item.ModifiedBy));
+			rt.Add(new SqlParameter("@ForumModifiedBy", item.ModifiedBy == null ? (object)System.DBNull.Value : item.ModifiedBy));
 
 			SqlParameter[] rtAry = new SqlParameter[rt.Count];
 			rt.CopyTo(rtAry);

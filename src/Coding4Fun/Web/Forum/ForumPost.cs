@@ -102,7 +102,7 @@ namespace Coding4Fun.Web.Forum
             get
             {
                 if (m_Thread == null) m_Thread = new ForumPostCollection(this.Id);
-                if (m_Thread.Count > 0) return (ForumPost)m_Thread[m_Thread.Count - 1];
+                if (m_Thread.Count > 0) return m_Thread[m_Thread.Count - 1];
                 return null;
             }
         }

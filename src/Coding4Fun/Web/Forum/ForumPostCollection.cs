@@ -14,7 +14,7 @@ namespace Coding4Fun.Web.Forum
 	{
 		internal ForumPostDataConnector Connector;
 		private bool m_IsInitialised;
-		private bool m_OnlyTreads;
+		private bool m_OnlyThreads;
 		private int m_ForumId;
 		private int m_ThreadId;
 
@@ -35,7 +35,7 @@ namespace Coding4Fun.Web.Forum
 		{
 			Connector = new ForumPostDataConnector();
 			m_ForumId = forumId;
-			m_OnlyTreads = onlyThreads;
+			m_OnlyThreads = onlyThreads;
 			RefreshCollection();
 		}
 
@@ -46,7 +46,7 @@ namespace Coding4Fun.Web.Forum
 		{
 			this.Clear();
 			Collection<ForumPost> list;
-			if (m_OnlyTreads && m_ForumId > 0)
+			if (m_OnlyThreads && m_ForumId > 0)
 			{
 				list = Connector.GetItems("WHERE [ForumPostForumId]=@ForumPostForumId AND [ForumPostParentId]=0 ORDER BY [ForumPostCreated] DESC", new SqlParameter("@ForumPostForumId", m_ForumId));
 			}
@@ -54,7 +54,7 @@ namespace Coding4Fun.Web.Forum
 			{
 				list = Connector.GetItems("WHERE [ForumPostForumId]=@ForumPostForumId ORDER BY [ForumPostCreated] DESC", new SqlParameter("@ForumPostForumId", m_ForumId));
 			}
-			else if (m_OnlyTreads)
+			else if (m_OnlyThreads)
 			{
 				list = Connector.GetItems("WHERE [ForumPostParentId]=0 ORDER BY [ForumPostCreated] DESC", new SqlParameter[0]);
 			}
@@ -65,13 +65,12 @@ namespace Coding4Fun.Web.Forum
 			this.Clear();
 			for (int i = 0; i < list.Count; i++)
 			{
-				ForumPost temp = list[i];
-				base.Add(temp);
+				base.Add(list[i]);
 			}
 			m_IsInitialised = true;
 		}
-		private void Add(ForumPost forum) { }
-		private void Remove(ForumPost forum) { }
+		private void Add(ForumPost post) { }
+		private void Remove(ForumPost post) { }
 
 		public void Delete(ForumPost item)
 		{

@@ -146,16 +146,16 @@ OR
 			rt.Add(new SqlParameter("@ForumPostThreadId", item.ThreadId));
 			// Null strings become DBNull.Value. A parameter whose Value is null counts as not
 			// supplied and makes the command fail.
-			rt.Add(new SqlParameter("@ForumPostTitle", item.Title == null ? (object)System.DBNull.Value : (object)item.Title));
-			rt.Add(new SqlParameter("@ForumPostText", item.Text == null ? (object)System.DBNull.Value : (object)item.Text));
-			rt.Add(new SqlParameter("@ForumPostName", item.Name == null ? (object)System.DBNull.Value : (object)item.Name));
-			rt.Add(new SqlParameter("@ForumPostEmail", item.Email == null ? (object)System.DBNull.Value : (object)item.Email));
-			rt.Add(new SqlParameter("@ForumPostIpAddress", item.IpAddress == null ? (object)System.DBNull.Value : (object)item.IpAddress));
+			rt.Add(new SqlParameter("@ForumPostTitle", item.Title == null ? (object)System.DBNull.Value : item.Title));
+			rt.Add(new SqlParameter("@ForumPostText", item.Text == null ? (object)System.DBNull.Value : item.Text));
+			rt.Add(new SqlParameter("@ForumPostName", item.Name == null ? (object)System.DBNull.Value : item.Name));
+			rt.Add(new SqlParameter("@ForumPostEmail", item.Email == null ? (object)System.DBNull.Value : item.Email));
+			rt.Add(new SqlParameter("@ForumPostIpAddress", item.IpAddress == null ? (object)System.DBNull.Value : item.IpAddress));
 			rt.Add(new SqlParameter("@ForumPostNotify", item.Notify));
 			rt.Add(new SqlParameter("@ForumPostModified", item.Modified));
-			rt.Add(new SqlParameter("@ForumPostModifiedBy", item.ModifiedBy == null ? (object)System.DBNull.Value : (object)item.ModifiedBy));
+			rt.Add(new SqlParameter("@ForumPostModifiedBy", item.ModifiedBy == null ? (object)System.DBNull.Value : item.ModifiedBy));
 			rt.Add(new SqlParameter("@ForumPostCreated", item.Created));
-			rt.Add(new SqlParameter("@ForumPostCreatedBy", item.CreatedBy == null ? (object)System.DBNull.Value : (object)item.CreatedBy));
+			rt.Add(new SqlParameter("@ForumPostCreatedBy", item.CreatedBy == null ? (object)System.DBNull.Value : item.CreatedBy));
 
 			SqlParameter[] rtAry = new SqlParameter[rt.Count];
 			rt.CopyTo(rtAry);
