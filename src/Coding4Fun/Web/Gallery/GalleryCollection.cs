@@ -66,21 +66,20 @@ namespace Coding4Fun.Web.Gallery
 
 			for(int i = 0; i < coll.Count; i++)
 			{
-				Gallery data = coll[i];
 				// base.Add is called because the private Add here hides it and does nothing.
-				base.Add(data);
+				base.Add(coll[i]);
 			}
 			m_IsInitialised = true;
 		}
 
 		#region Methods
 
-		private void Add(Gallery forum)
+		private void Add(Gallery gallery)
 		{
 
 		}
 
-		private void Remove(Gallery forum)
+		private void Remove(Gallery gallery)
 		{
 
 		}

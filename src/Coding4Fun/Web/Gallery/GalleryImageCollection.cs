@@ -44,8 +44,7 @@ namespace Coding4Fun.Web.Gallery
 			// loop through them
 			for (int i = 0; i < items.Count;i++ )
 			{
-				GalleryImage obj = items[i];
-				base.Add(obj);
+				base.Add(items[i]);
 			}
 
 			// Marks the collection loaded so Count and the indexer never trigger a second,
@@ -81,8 +80,7 @@ namespace Coding4Fun.Web.Gallery
 			// loop through them
 			for (int i = 0; i < items.Count; i++)
 			{
-				GalleryImage obj = items[i];
-				base.Add(obj);
+				base.Add(items[i]);
 			}
 
 			m_IsInitialised = true;
@@ -90,13 +88,13 @@ namespace Coding4Fun.Web.Gallery
 		#endregion
 
 		//custom collection, can extend later
-		private void	Add(GalleryImage forum){}
+		private void	Add(GalleryImage image){}
 
 		/// <summary>
 		/// Hides the base Add and Remove by name only; calls through a
 		/// Collection&lt;GalleryImage&gt; reference still reach the base methods.
 		/// </summary>
-		private void	Remove(GalleryImage forum){}
+		private void	Remove(GalleryImage image){}
 
 		/// <summary>
 		/// Deletes the database row before removing the item from memory; if the delete throws, the

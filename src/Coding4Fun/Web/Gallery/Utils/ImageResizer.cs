@@ -80,7 +80,7 @@ namespace Coding4Fun.Web.Gallery.Utils
 
                             // Each axis has its own ratio. For 800x600 scaled to 200x300, the
                             // ratios are 4 and 2, and target pixel (10,5) reads source pixel (40,10).
-                            float ratio = (float) m_SourceBitmap.Width/m_ScaledBitmap.Width;
+                            float xRatio = (float) m_SourceBitmap.Width/m_ScaledBitmap.Width;
                             float yRatio = (float) m_SourceBitmap.Height/m_ScaledBitmap.Height;
 
                             for( int y = 0; y < m_ScaledBitmap.Height; y++ )
@@ -96,7 +96,7 @@ namespace Coding4Fun.Web.Gallery.Utils
                                     pSourcePixel += sourceData.Stride*(int) (y*yRatio);
                                     // At one byte per pixel, x*ratio is a byte offset within the
                                     // row.
-                                    pSourcePixel += (int) (x*ratio);
+                                    pSourcePixel += (int) (x*xRatio);
 
                                     *pTargetPixel = *pSourcePixel;
                                     pTargetPixel++;
@@ -172,11 +172,9 @@ namespace Coding4Fun.Web.Gallery.Utils
         /// </summary>
         private EncoderParameters FillEncoderParameters( long jpegQuality )
         {
-            Encoder myEncoder = Encoder.Quality;
-            var myEncoderParameters = new EncoderParameters( 1 );
-            var myEncoderParameter = new EncoderParameter( myEncoder, jpegQuality );
-            myEncoderParameters.Param[ 0 ] = myEncoderParameter;
-            return myEncoderParameters;
+            var encoderParameters = new EncoderParameters( 1 );
+            encoderParameters.Param[ 0 ] = new EncoderParameter( Encoder.Quality, jpegQuality );
+            return encoderParameters;
         }
 
         private ImageCodecInfo GetImageEncoder( string mimeType )
@@ -187,7 +185,7 @@ namespace Coding4Fun.Web.Gallery.Utils
                 // MIME types are compared without regard to case. The method returns null if no
                 // installed encoder matches.
                 if( ImgEncoders[ i ].MimeType.ToUpper() == mimeType.ToUpper() )
-                    return ImgEncoders[ i ]; ;
+                    return ImgEncoders[ i ];
             }
 
             return null;

@@ -372,11 +372,11 @@ namespace Coding4Fun.Web.UI.Controls
                 return false;
             }
 
-            string nrFolder = GalleryDirectory(gallery);
+            string galleryFolder = GalleryDirectory(gallery);
 
-            if (!Directory.Exists(nrFolder))
+            if (!Directory.Exists(galleryFolder))
             {
-                Directory.CreateDirectory(nrFolder);
+                Directory.CreateDirectory(galleryFolder);
             }
 
             int j = gallery.Images.Count + 1;
@@ -385,7 +385,7 @@ namespace Coding4Fun.Web.UI.Controls
 
             do
             {
-                filename = Path.Combine(nrFolder, string.Format("image{0}.{1}", j++, m_Mime[postedFile.ContentType]));
+                filename = Path.Combine(galleryFolder, string.Format("image{0}.{1}", j++, m_Mime[postedFile.ContentType]));
             } while (File.Exists(filename));
 
             postedFile.SaveAs(filename);
@@ -415,8 +415,8 @@ namespace Coding4Fun.Web.UI.Controls
                 image.Title = gallery.Title;
             }
 
-            string response = m_Server.MapPath(m_GalleryImageBaseUrl);
-            image.Url = filename.Substring(filename.ToLowerInvariant().LastIndexOf(response.ToLowerInvariant()) + response.Length).Replace("\\", "/");
+            string imagePath = m_Server.MapPath(m_GalleryImageBaseUrl);
+            image.Url = filename.Substring(filename.ToLowerInvariant().LastIndexOf(imagePath.ToLowerInvariant()) + imagePath.Length).Replace("\\", "/");
             
             decimal aspectRatio = 0;
 
@@ -847,9 +847,9 @@ namespace Coding4Fun.Web.UI.Controls
             if (m_ResourceManager == null)
             {
                 string resourceSource = "Coding4Fun.Web.UI.Controls.Properties.Resources";
-                Assembly callingAssembly = Assembly.GetExecutingAssembly();
+                Assembly resourceAssembly = Assembly.GetExecutingAssembly();
 
-                m_ResourceManager = new ResourceManager(resourceSource, callingAssembly);
+                m_ResourceManager = new ResourceManager(resourceSource, resourceAssembly);
             }
 
             string translatedString = m_ResourceManager.GetString(roleName);
