@@ -639,11 +639,10 @@ namespace Coding4Fun.Web
 			
 			buildString.Append("\n\n<input name=\"" + elementId + "SelectedSave\" type=\"hidden\" id=\"" + elementId + "SelectedSave\" value=\"");
 						
-			int num = userRoles.Length;
 			string save = "";
 			for (int tnum = 0; tnum < userRoles.Length; tnum++)
 			{
-				save += userRoles[tnum] + ((tnum + 1) == num? "" : ",");
+				save += userRoles[tnum] + ((tnum + 1) == userRoles.Length? "" : ",");
 			}
 
 			buildString.Append(save);

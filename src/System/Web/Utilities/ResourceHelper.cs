@@ -43,28 +43,27 @@ namespace System.Web.Utilities
                 s_ResNsPool.Remove(assembly.GetName().Name);
             }
                 
-            string strRet = String.Empty;
-            string[] res = assembly.GetManifestResourceNames();
+            string resourceNamespace = String.Empty;
+            string[] resourceNames = assembly.GetManifestResourceNames();
             
-            if (res.Length == 0)
+            if (resourceNames.Length == 0)
             {
                 throw new MissingManifestResourceException("The are no embeded resources in " + assembly.FullName +".");
             }
 
-            string s = res[0];
-            string[] ss = s.Split('.');
+            string[] levels = resourceNames[0].Split('.');
 
-            for (int i = 0; i < ss.Length; i++)
+            for (int i = 0; i < levels.Length; i++)
             {
-                string currentLevel = ss[i];
+                string currentLevel = levels[i];
                 bool increase = true;
 
                 //Now test all resource names to find out whether they all contain this one
-                for (int ii = 0; ii < res.Length; ii++)
+                for (int ii = 0; ii < resourceNames.Length; ii++)
                 {
                     try
                     {
-                        if (currentLevel != res[ii].Split('.')[i])
+                        if (currentLevel != resourceNames[ii].Split('.')[i])
                         {
                             increase = false;
                             break;
@@ -83,12 +82,12 @@ namespace System.Web.Utilities
                     break;
                 }
 
-                strRet += currentLevel + ".";
+                resourceNamespace += currentLevel + ".";
             }
 
-            s_ResNsPool[assembly.GetName().Name + isGlobalResource] = strRet;
+            s_ResNsPool[assembly.GetName().Name + isGlobalResource] = resourceNamespace;
 
-            return strRet;
+            return resourceNamespace;
         }
     }
 }
