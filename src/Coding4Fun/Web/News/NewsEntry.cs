@@ -49,8 +49,7 @@ namespace Coding4Fun.Web.News
         public void Save()
         {
             NewsEntryDataConnector connector = new NewsEntryDataConnector();
-            NewsEntry item = this;
-            connector.Update(item);
+            connector.Update(this);
             if (Collection != null)
             {
                 Collection.RefreshCollection();

@@ -26,8 +26,7 @@ namespace Coding4Fun.Web.News
             this.Clear();
             for (int i = 0; i < NewsEntryList.Count; ++i)
             {
-                NewsEntry item = NewsEntryList[i];
-                base.Add(item);
+                base.Add(NewsEntryList[i]);
             }
 
             m_IsInitialised = true;
