@@ -86,17 +86,13 @@ namespace Coding4Fun.ObjectModel
         [Description("Returns the link to the last page.")]
         public string LinkToLastPage(string text)
         {
-            HttpContext Context = HttpContext.Current;
-
-            return "<a href=\"" + GetUrl(Context.Request.RawUrl, m_TotalPages) + "\">" + text + "</a>";
+            return "<a href=\"" + GetUrl(HttpContext.Current.Request.RawUrl, m_TotalPages) + "\">" + text + "</a>";
         }
 
         [Description("Returns the link to the first page.")]
         public string LinkToFirstPage(string text)
         {
-            HttpContext Context = HttpContext.Current;
-
-            return "<a href=\"" + GetUrl(Context.Request.RawUrl, 1) + "\">" + text + "</a>";
+            return "<a href=\"" + GetUrl(HttpContext.Current.Request.RawUrl, 1) + "\">" + text + "</a>";
         }
 
         [Description("Returns the link to the next page.")]
@@ -108,10 +104,8 @@ namespace Coding4Fun.ObjectModel
             {
                 if (m_CurrentPage < m_TotalPages)
                 {
-                    HttpContext Context = HttpContext.Current;
-
                     return "<a href=\"" +
-                            GetUrl(Context.Request.RawUrl, m_CurrentPage + 1) +
+                            GetUrl(HttpContext.Current.Request.RawUrl, m_CurrentPage + 1) +
                             "\">" + text + "</a>";
                 }
 
@@ -128,10 +122,8 @@ namespace Coding4Fun.ObjectModel
             {
                 if (m_CurrentPage > 1)
                 {
-                    HttpContext Context = HttpContext.Current;
-
                     return "<a href=\"" +
-                            GetUrl(Context.Request.RawUrl, m_CurrentPage - 1) +
+                            GetUrl(HttpContext.Current.Request.RawUrl, m_CurrentPage - 1) +
                             "\">" + text + "</a>";
                 }
 
@@ -152,8 +144,7 @@ namespace Coding4Fun.ObjectModel
             if (m_DataSource != null && m_LastToShow != m_FirstToShow && m_TotalPages > 1)
             {
                 int totalLength = 36;
-                HttpContext Context = HttpContext.Current;
-                String url = Context.Request.RawUrl;
+                String url = HttpContext.Current.Request.RawUrl;
 
                 ArrayList LinksBefore = new ArrayList();
                 ArrayList LinksAfter = new ArrayList();
@@ -168,7 +159,7 @@ namespace Coding4Fun.ObjectModel
                 int positionAfter = m_CurrentPage + 1;
 
                 bool isForwardPass = false;
-                bool isAddingDotes = false;
+                bool isAddingDots = false;
 
                 // On the last page there are no later pages, so the whole budget goes to the pages
                 // before it.
@@ -190,25 +181,25 @@ namespace Coding4Fun.ObjectModel
                         // added after the loop.
                         if (sizeBefore + 6 >= maxSizeBefore)
                         {
-                            isAddingDotes = true;
+                            isAddingDots = true;
 
                             if (isForwardPass)
                             {
                                 LinksBefore.Add("<a href=\"" + GetUrl(url, position) + "\">...</a> | ");
                                 sizeBefore += 6;
-                                isAddingDotes = false;
+                                isAddingDots = false;
                             }
                             break;
                         }
 
                         if (position == m_CurrentPage && m_CurrentPage == m_TotalPages)
                         {
-                            LinksBefore.Add("" + position + "");
+                            LinksBefore.Add(position.ToString());
                             sizeBefore += position.ToString().Length;
                         }
                         else if (position == m_CurrentPage)
                         {
-                            LinksBefore.Add("" + position + " | ");
+                            LinksBefore.Add(position + " | ");
                             sizeBefore += position.ToString().Length + 3;
                         }
                         else
@@ -263,7 +254,7 @@ namespace Coding4Fun.ObjectModel
                     isForwardPass = true;
                 }
 
-                if (isAddingDotes && position > 0)
+                if (isAddingDots && position > 0)
                 {
                     LinksBefore.Add("<a href=\"" + GetUrl(url, position) + "\">...</a> | ");
                 }
@@ -339,7 +330,7 @@ namespace Coding4Fun.ObjectModel
             // Total Count
             m_TotalCount = dataSource.Count;
 
-            m_TotalPages = Convert.ToInt32(Math.Ceiling((double)dataSource.Count / (double)m_PageSize));
+            m_TotalPages = Convert.ToInt32(Math.Ceiling((double)dataSource.Count / m_PageSize));
 
             if (m_CurrentPage > m_TotalPages) m_CurrentPage = m_TotalPages;
 
