@@ -291,10 +291,9 @@ namespace Coding4Fun.Web.UI.Controls
         {
             // A new culture is created on every call. Its MonthNames array holds 13 entries, and
             // the last one is empty for Gregorian calendars, so only 1-12 are valid here.
-            IFormatProvider nullFormat = CultureInfo.CreateSpecificCulture(m_Language);
-            DateTimeFormatInfo Dtinfo = DateTimeFormatInfo.GetInstance(nullFormat);
-            string m = Dtinfo.MonthNames[month - 1];
-            return m;
+            IFormatProvider culture = CultureInfo.CreateSpecificCulture(m_Language);
+            DateTimeFormatInfo dateTimeFormat = DateTimeFormatInfo.GetInstance(culture);
+            return dateTimeFormat.MonthNames[month - 1];
         }
 
         /// <summary>
@@ -302,11 +301,10 @@ namespace Coding4Fun.Web.UI.Controls
         /// </summary>
         private string DayName(int day)
         {
-            IFormatProvider nullFormat = CultureInfo.CreateSpecificCulture(m_Language);
-            DateTimeFormatInfo Dtinfo = DateTimeFormatInfo.GetInstance(nullFormat);
+            IFormatProvider culture = CultureInfo.CreateSpecificCulture(m_Language);
+            DateTimeFormatInfo dateTimeFormat = DateTimeFormatInfo.GetInstance(culture);
             // DayNames is indexed from Sunday at 0, which matches DayOfWeek.
-            string m = Dtinfo.DayNames[day - 1];
-            return m;
+            return dateTimeFormat.DayNames[day - 1];
         }
         /// <summary>
         /// Is being run by the framework to output the html
