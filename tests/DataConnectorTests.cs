@@ -30,17 +30,17 @@ namespace Coding4Fun.Web.Tests
             m_Site.As(null, () =>
             {
                 var connector = new GalleryDataConnector();
-                GalleryItem first = Saved(connector, "d1-first"), second = Saved(connector, "d1-second");
+                GalleryItem first = Saved(connector, "connector-first"), second = Saved(connector, "connector-second");
                 Assert.True(first.Id > 0);
                 Assert.Equal(first.Id + 1, second.Id);
                 Assert.NotEqual(Guid.Empty, first.Guid);
                 Assert.NotEqual(first.Guid, second.Guid);
 
-                first.Title = "d1-changed";
+                first.Title = "connector-changed";
                 first.Modified = new DateTime(2027, 1, 2, 3, 4, 5);
                 connector.Update(first);
                 GalleryItem read = connector.GetItemById(first.Id);
-                Assert.Equal("d1-changed", read.Title);
+                Assert.Equal("connector-changed", read.Title);
                 Assert.Equal(new DateTime(2027, 1, 2, 3, 4, 5), read.Modified);
                 Assert.Equal(new DateTime(2026, 3, 4, 5, 6, 7), read.Created);
                 Assert.Equal(first.Guid, read.Guid);
@@ -55,10 +55,10 @@ namespace Coding4Fun.Web.Tests
             {
                 var connector = new GalleryDataConnector();
                 int before = connector.GetItems().Count;
-                int[] ids = Enumerable.Range(0, 4).Select(i => Saved(connector, "d1-page" + i).Id).ToArray();
+                int[] ids = Enumerable.Range(0, 4).Select(i => Saved(connector, "connector-page" + i).Id).ToArray();
                 Assert.Equal(before + 4, connector.GetItems().Count);
 
-                var found = connector.GetItems("WHERE [GalleryTitle]=@a OR [GalleryTitle]=@b ORDER BY [GalleryId] DESC", new[] { new SqlParameter("@a", "d1-page1"), new SqlParameter("b", "d1-page3") });
+                var found = connector.GetItems("WHERE [GalleryTitle]=@a OR [GalleryTitle]=@b ORDER BY [GalleryId] DESC", new[] { new SqlParameter("@a", "connector-page1"), new SqlParameter("b", "connector-page3") });
                 Assert.Equal(new[] { ids[3], ids[1] }, found.Select(g => g.Id).ToArray());
 
                 var page = connector.GetItems(before + 2, 2);
@@ -75,7 +75,7 @@ namespace Coding4Fun.Web.Tests
             m_Site.As(null, () =>
             {
                 var connector = new GalleryDataConnector();
-                GalleryItem[] items = Enumerable.Range(0, 4).Select(i => Saved(connector, "d1-delete" + i)).ToArray();
+                GalleryItem[] items = Enumerable.Range(0, 4).Select(i => Saved(connector, "connector-delete" + i)).ToArray();
                 connector.Delete(items[0]);
                 connector.Delete(items[1].Id);
                 connector.Delete(items[2].Guid.ToString());

@@ -64,19 +64,19 @@ namespace Coding4Fun.Web.Tests
         {
             m_Site.As(Site.Admin, () =>
             {
-                ForumCategory category = NewCategory("f1-category");
+                ForumCategory category = NewCategory("saved-category");
                 Assert.True(category.Id > 0);
                 Assert.Equal("admin", category.CreatedBy);
-                category.Title = "f1-renamed";
+                category.Title = "saved-renamed";
                 category.OrderNumber = 7;
                 category.Save();
                 var categories = new ForumCategoryCollection();
                 ForumCategory read = Categories(categories).Single(c => c.Id == category.Id);
-                Assert.Equal("f1-renamed", read.Title);
+                Assert.Equal("saved-renamed", read.Title);
                 Assert.Equal(7, read.OrderNumber);
 
-                ForumItem forum = NewForum(category, "f1-forum");
-                Assert.Equal("f1-forum", categories.GetForum(forum.Guid.ToString()).Title);
+                ForumItem forum = NewForum(category, "saved-forum");
+                Assert.Equal("saved-forum", categories.GetForum(forum.Guid.ToString()).Title);
                 Assert.Null(categories.GetForum(Guid.NewGuid().ToString()));
 
                 int count = categories.Count;
@@ -89,21 +89,21 @@ namespace Coding4Fun.Web.Tests
         [Fact]
         public void ForumsOfACategoryAreSavedAndListedByWhatTheUserMaySee()
         {
-            m_Site.CreateMember("f2member", "f2-Password", "Members");
+            m_Site.CreateMember("visiblemember", "visible-Password", "Members");
             m_Site.As(Site.Admin, () =>
             {
-                ForumCategory category = NewCategory("f2-category");
-                NewForum(category, "f2-null");
-                NewForum(category, "f2-empty", "");
-                NewForum(category, "f2-star", "*");
-                NewForum(category, "f2-members", "Members");
-                NewForum(category, "f2-publish", "Authors", "Members");
-                NewForum(category, "f2-moderated", "Authors", "Authors", "f2member");
-                ForumItem hidden = NewForum(category, "f2-authors", "Authors", "Authors", "someone");
+                ForumCategory category = NewCategory("visible-category");
+                NewForum(category, "visible-null");
+                NewForum(category, "visible-empty", "");
+                NewForum(category, "visible-star", "*");
+                NewForum(category, "visible-members", "Members");
+                NewForum(category, "visible-publish", "Authors", "Members");
+                NewForum(category, "visible-moderated", "Authors", "Authors", "visiblemember");
+                ForumItem hidden = NewForum(category, "visible-authors", "Authors", "Authors", "someone");
                 hidden.AllowImages = true;
                 hidden.AllowEmoticons = true;
                 hidden.Save();
-                NewForum(NewCategory("f2-other"), "f2-elsewhere");
+                NewForum(NewCategory("visible-other"), "visible-elsewhere");
 
                 Assert.Equal(8 - 1, Titles(new ForumCollection(category.Id)).Length);
                 ForumItem read = new ForumCollection().Create(hidden.Guid);
@@ -111,19 +111,19 @@ namespace Coding4Fun.Web.Tests
                 Assert.True(read.AllowEmoticons);
                 Assert.False(read.AllowFormating);
             });
-            m_Site.As("f2member", () =>
+            m_Site.As("visiblemember", () =>
             {
-                ForumCategory category = Categories(new ForumCategoryCollection()).Single(c => c.Title == "f2-category");
-                Assert.Equal(new[] { "f2-empty", "f2-members", "f2-moderated", "f2-null", "f2-publish", "f2-star" }, Titles(category.Forums));
+                ForumCategory category = Categories(new ForumCategoryCollection()).Single(c => c.Title == "visible-category");
+                Assert.Equal(new[] { "visible-empty", "visible-members", "visible-moderated", "visible-null", "visible-publish", "visible-star" }, Titles(category.Forums));
             });
             m_Site.As(null, () =>
             {
-                ForumCategory category = Categories(new ForumCategoryCollection()).Single(c => c.Title == "f2-category");
-                Assert.Equal(new[] { "f2-empty", "f2-null", "f2-star" }, Titles(category.Forums));
+                ForumCategory category = Categories(new ForumCategoryCollection()).Single(c => c.Title == "visible-category");
+                Assert.Equal(new[] { "visible-empty", "visible-null", "visible-star" }, Titles(category.Forums));
             });
             m_Site.As(Site.Admin, () =>
             {
-                int id = Categories(new ForumCategoryCollection()).Single(c => c.Title == "f2-category").Id;
+                int id = Categories(new ForumCategoryCollection()).Single(c => c.Title == "visible-category").Id;
                 var forums = new ForumCollection(id);
                 int count = forums.Count;
                 forums.RefreshCollection(id);
@@ -131,7 +131,7 @@ namespace Coding4Fun.Web.Tests
                 forums.Delete(forums[0]);
                 Assert.Equal(count - 1, forums.Count);
                 ForumItem added = forums.Create();
-                added.Title = "f2-added";
+                added.Title = "visible-added";
                 added.CategoryId = id;
                 added.Save();
                 Assert.Equal(new[] { id }, Enumerable.Range(0, forums.Count).Select(i => forums[i].CategoryId).Distinct());
@@ -144,27 +144,27 @@ namespace Coding4Fun.Web.Tests
         {
             m_Site.As(Site.Admin, () =>
             {
-                ForumItem forum = NewForum(NewCategory("f3-category"), "f3-forum");
-                ForumPost first = NewPost(forum, null, "f3-first", 1);
-                ForumPost second = NewPost(forum, null, "f3-second", 2);
-                ForumPost reply1 = NewPost(forum, first, "f3-reply1", 3);
-                ForumPost reply2 = NewPost(forum, first, "f3-reply2", 4);
+                ForumItem forum = NewForum(NewCategory("thread-category"), "thread-forum");
+                ForumPost first = NewPost(forum, null, "thread-first", 1);
+                ForumPost second = NewPost(forum, null, "thread-second", 2);
+                ForumPost reply1 = NewPost(forum, first, "thread-reply1", 3);
+                ForumPost reply2 = NewPost(forum, first, "thread-reply2", 4);
 
                 Assert.Equal("admin", first.Name);
                 Assert.Equal("admin@localhost", first.Email);
                 Assert.Equal("127.0.0.1", first.IpAddress);
 
                 var threads = new ForumCollection().Create(forum.Id).Threads;
-                Assert.Equal(new[] { "f3-second", "f3-first" }, threads.Select(p => p.Title).ToArray());
-                ForumPost thread = threads.Single(p => p.Title == "f3-first");
-                Assert.Equal(new[] { "f3-first", "f3-reply1", "f3-reply2" }, thread.Thread.Select(p => p.Title).ToArray());
+                Assert.Equal(new[] { "thread-second", "thread-first" }, threads.Select(p => p.Title).ToArray());
+                ForumPost thread = threads.Single(p => p.Title == "thread-first");
+                Assert.Equal(new[] { "thread-first", "thread-reply1", "thread-reply2" }, thread.Thread.Select(p => p.Title).ToArray());
                 Assert.Equal(2, thread.Replies);
-                Assert.Equal("f3-reply2", thread.LatestPost.Title);
-                Assert.Equal(0, threads.Single(p => p.Title == "f3-second").Replies);
+                Assert.Equal("thread-reply2", thread.LatestPost.Title);
+                Assert.Equal(0, threads.Single(p => p.Title == "thread-second").Replies);
 
                 ForumItem read = new ForumCollection().Create(forum.Id);
                 Assert.Equal(4, read.Posts);
-                Assert.Equal("f3-reply2", read.LatestPost.Title);
+                Assert.Equal("thread-reply2", read.LatestPost.Title);
             });
         }
 
@@ -173,21 +173,21 @@ namespace Coding4Fun.Web.Tests
         {
             m_Site.As(Site.Admin, () =>
             {
-                ForumItem forum = NewForum(NewCategory("f4-category"), "f4-forum");
-                ForumPost first = NewPost(forum, null, "f4-first", 1);
-                NewPost(forum, first, "f4-reply", 2);
-                ForumPost second = NewPost(forum, null, "f4-second", 3);
-                NewPost(forum, second, "f4-reply2", 4);
-                NewPost(forum, null, "f4-third", 5);
+                ForumItem forum = NewForum(NewCategory("deleted-category"), "deleted-forum");
+                ForumPost first = NewPost(forum, null, "deleted-first", 1);
+                NewPost(forum, first, "deleted-reply", 2);
+                ForumPost second = NewPost(forum, null, "deleted-second", 3);
+                NewPost(forum, second, "deleted-reply2", 4);
+                NewPost(forum, null, "deleted-third", 5);
 
                 var threads = new ForumCollection().Create(forum.Id).Threads;
-                threads.Delete(threads.Single(p => p.Title == "f4-first"));
+                threads.Delete(threads.Single(p => p.Title == "deleted-first"));
                 Assert.Equal(3, new ForumCollection().Create(forum.Id).Posts);
                 Assert.True(new ForumCollection().Create(forum.Id).Threads.Delete(second.Guid));
                 Assert.False(new ForumCollection().Create(forum.Id).Threads.Delete(Guid.NewGuid()));
                 var left = new ForumCollection().Create(forum.Id);
                 Assert.Equal(1, left.Posts);
-                Assert.Equal("f4-third", left.LatestPost.Title);
+                Assert.Equal("deleted-third", left.LatestPost.Title);
             });
         }
     }

@@ -63,18 +63,18 @@ namespace Coding4Fun.Web.Tests
         public void TheListShowsTheGalleriesTheUserMaySee()
         {
             for (int i = 0; i < 4; i++)
-                Create("g1-open" + i);
-            Create("g1-members", "Members");
-            Create("g1-authors", "Authors");
-            m_Site.CreateMember("g1member", "g1-Password", "Members");
+                Create("listed-open" + i);
+            Create("listed-members", "Members");
+            Create("listed-authors", "Authors");
+            m_Site.CreateMember("listedmember", "listed-Password", "Members");
 
             string visitor = new Browser(m_Site).Page("Gallery.aspx");
-            Assert.Contains(">g1-open0<", visitor);
-            Assert.DoesNotContain("g1-members", visitor);
+            Assert.Contains(">listed-open0<", visitor);
+            Assert.DoesNotContain("listed-members", visitor);
             Assert.DoesNotContain("action=edit", visitor);
-            string member = new Browser(m_Site, "g1member", "g1-Password").Page("Gallery.aspx");
-            Assert.Contains(">g1-members<", member);
-            Assert.DoesNotContain("g1-authors", member);
+            string member = new Browser(m_Site, "listedmember", "listed-Password").Page("Gallery.aspx");
+            Assert.Contains(">listed-members<", member);
+            Assert.DoesNotContain("listed-authors", member);
             string admin = m_Admin.Page("Gallery.aspx");
             Assert.True(Regex.Matches(admin, "class=\"GalleryTitle\"").Count > 3);
             Assert.Contains("No pictures yet.", admin);
@@ -86,26 +86,26 @@ namespace Coding4Fun.Web.Tests
         {
             string answer = Save("Gallery.aspx?action=add", "", "*").Content.ReadAsStringAsync().Result;
             Assert.Contains("You have not entered a title.", answer);
-            Create("g2-gallery");
-            new Browser(m_Site).Post(null, "Gallery.aspx?action=add", new Dictionary<string, string> { { "Title", "g2-visitor" } });
-            Assert.DoesNotContain("g2-visitor", m_Admin.Page("Gallery.aspx"));
+            Create("added-gallery");
+            new Browser(m_Site).Post(null, "Gallery.aspx?action=add", new Dictionary<string, string> { { "Title", "added-visitor" } });
+            Assert.DoesNotContain("added-visitor", m_Admin.Page("Gallery.aspx"));
         }
 
         [Fact]
         public void AnAdministratorEditsAGallery()
         {
-            string gallery = Create("g3-gallery");
-            Assert.Contains("value=\"g3-gallery\"", m_Admin.Page("Gallery.aspx?action=edit&gallery=" + gallery));
+            string gallery = Create("edit-gallery");
+            Assert.Contains("value=\"edit-gallery\"", m_Admin.Page("Gallery.aspx?action=edit&gallery=" + gallery));
             Assert.Contains("You have not entered a title.", Save("Gallery.aspx?action=edit&gallery=" + gallery, "", "*").Content.ReadAsStringAsync().Result);
-            Assert.Equal(HttpStatusCode.Found, Save("Gallery.aspx?action=edit&gallery=" + gallery, "g3-edited", "Members").StatusCode);
-            Assert.Contains(">g3-edited<", m_Admin.Page("Gallery.aspx"));
-            Assert.DoesNotContain("g3-edited", new Browser(m_Site).Page("Gallery.aspx"));
+            Assert.Equal(HttpStatusCode.Found, Save("Gallery.aspx?action=edit&gallery=" + gallery, "edit-edited", "Members").StatusCode);
+            Assert.Contains(">edit-edited<", m_Admin.Page("Gallery.aspx"));
+            Assert.DoesNotContain("edit-edited", new Browser(m_Site).Page("Gallery.aspx"));
         }
 
         [Fact]
         public void AnAdministratorUploadsAJpegWithItsThumbnail()
         {
-            string gallery = Create("g4-gallery");
+            string gallery = Create("upload-gallery");
             Assert.Contains("Files of type image/png can not be uploaded", Upload(gallery, "image/png").Content.ReadAsStringAsync().Result);
             Assert.Equal(HttpStatusCode.Found, Upload(gallery).StatusCode);
             string folder = Folder(gallery);
@@ -115,7 +115,7 @@ namespace Coding4Fun.Web.Tests
             string list = m_Admin.Page("Gallery.aspx");
             Assert.Contains("src=\"pics/" + Path.GetFileName(folder) + "/image1_s.jpg\"", list);
             Assert.Contains("1 images", list);
-            Assert.Contains("g4-gallery description", list);
+            Assert.Contains("upload-gallery description", list);
 
             // The file keeps the extension of its type, whatever the name it was sent with.
             Assert.Equal(HttpStatusCode.Found, Upload(gallery, name: "photo").StatusCode);
@@ -126,15 +126,15 @@ namespace Coding4Fun.Web.Tests
         [Fact]
         public void ImageCollectionsKeepTheirGalleryWhenAnImageIsSavedAndEnumerate()
         {
-            Upload(Create("g10-first"));
-            Upload(Create("g10-second"));
+            Upload(Create("resaved-first"));
+            Upload(Create("resaved-second"));
             m_Site.As(Site.Admin, () =>
             {
-                Coding4Fun.Web.Gallery.Gallery gallery = new GalleryCollection().Single(g => g.Title == "g10-first");
+                Coding4Fun.Web.Gallery.Gallery gallery = new GalleryCollection().Single(g => g.Title == "resaved-first");
                 GalleryImageCollection images = gallery.Images;
                 GalleryImage image = images.Create();
                 image.GalleryId = gallery.Id;
-                image.Title = "g10-image";
+                image.Title = "resaved-image";
                 image.Url = images[0].Url;
                 image.Created = image.Modified = DateTime.Now;
                 image.Save();
@@ -147,7 +147,7 @@ namespace Coding4Fun.Web.Tests
         [Fact]
         public void AGallerysImagesArePaged()
         {
-            string gallery = Create("g5-gallery");
+            string gallery = Create("paged-gallery");
             for (int i = 0; i < 4; i++)
                 Upload(gallery, width: 1000, height: 2000);
             string first = new Browser(m_Site).Page("Gallery.aspx?gallery=" + gallery);
@@ -163,7 +163,7 @@ namespace Coding4Fun.Web.Tests
         [Fact]
         public void AnAdministratorDeletesOneImage()
         {
-            string gallery = Create("g6-gallery");
+            string gallery = Create("oneimage-gallery");
             Upload(gallery);
             Upload(gallery);
             string folder = Folder(gallery);
@@ -178,13 +178,13 @@ namespace Coding4Fun.Web.Tests
         [Fact]
         public void AnAdministratorDeletesAWholeGallery()
         {
-            string gallery = Create("g7-gallery");
+            string gallery = Create("whole-gallery");
             for (int i = 0; i < 3; i++)
                 Upload(gallery);
             string folder = Folder(gallery);
             Assert.Equal(HttpStatusCode.Found, m_Admin.Get("Gallery.aspx?action=delete&gallery=" + gallery).StatusCode);
             Assert.False(Directory.Exists(folder));
-            Assert.DoesNotContain("g7-gallery", m_Admin.Page("Gallery.aspx"));
+            Assert.DoesNotContain("whole-gallery", m_Admin.Page("Gallery.aspx"));
         }
     }
 }

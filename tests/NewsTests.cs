@@ -51,17 +51,17 @@ namespace Coding4Fun.Web.Tests
         public void ListShowsTheEntriesOfTodayNewestStartFirst()
         {
             var admin = new Browser(m_Site, Site.Admin, Site.AdminPassword);
-            Save(admin, "EditNews.aspx", "n1-older", -3, 2);
-            Save(admin, "EditNews.aspx", "n1-newer", -1, 0);
-            Save(admin, "EditNews.aspx", "n1-future", 1, 5);
-            Save(admin, "EditNews.aspx", "n1-past", -9, -2);
+            Save(admin, "EditNews.aspx", "window-older", -3, 2);
+            Save(admin, "EditNews.aspx", "window-newer", -1, 0);
+            Save(admin, "EditNews.aspx", "window-future", 1, 5);
+            Save(admin, "EditNews.aspx", "window-past", -9, -2);
             string page = new Browser(m_Site).Page("Default.aspx");
-            int newer = page.IndexOf(">n1-newer<"), older = page.IndexOf(">n1-older<");
+            int newer = page.IndexOf(">window-newer<"), older = page.IndexOf(">window-older<");
             Assert.True(newer > 0 && older > newer);
-            Assert.Contains("n1-newer subtitle", page);
-            Assert.Contains("n1-newer teaser", page);
-            Assert.DoesNotContain("n1-future", page);
-            Assert.DoesNotContain("n1-past", page);
+            Assert.Contains("window-newer subtitle", page);
+            Assert.Contains("window-newer teaser", page);
+            Assert.DoesNotContain("window-future", page);
+            Assert.DoesNotContain("window-past", page);
             Assert.DoesNotContain("EditNews.aspx", page);
             Assert.DoesNotContain("action=del", page);
             Assert.Equal("utf-8", new Browser(m_Site).Get("Default.aspx").Content.Headers.ContentType.CharSet);
@@ -71,15 +71,15 @@ namespace Coding4Fun.Web.Tests
         public void DetailsShowOneEntryAndAnUnknownGuidShowsTheList()
         {
             var admin = new Browser(m_Site, Site.Admin, Site.AdminPassword);
-            Save(admin, "EditNews.aspx", "n2-entry", 0, 0);
-            string guid = GuidOf(admin.Page("Default.aspx"), "n2-entry");
+            Save(admin, "EditNews.aspx", "details-entry", 0, 0);
+            string guid = GuidOf(admin.Page("Default.aspx"), "details-entry");
             string details = new Browser(m_Site).Page("Default.aspx?Guid=" + guid);
-            Assert.Contains("<h2 class=\"ArticleTitle\">n2-entry</h2>", details);
-            Assert.Contains("n2-entry text", details);
+            Assert.Contains("<h2 class=\"ArticleTitle\">details-entry</h2>", details);
+            Assert.Contains("details-entry text", details);
             Assert.Contains("href=\"/Default.aspx\"", details);
-            Assert.DoesNotContain("n2-entry teaser", details);
+            Assert.DoesNotContain("details-entry teaser", details);
             string list = new Browser(m_Site).Page("Default.aspx?Guid=" + Guid.NewGuid());
-            Assert.Contains("n2-entry teaser", list);
+            Assert.Contains("details-entry teaser", list);
         }
 
         [Fact]
@@ -87,15 +87,15 @@ namespace Coding4Fun.Web.Tests
         {
             var admin = new Browser(m_Site, Site.Admin, Site.AdminPassword);
             Assert.Contains("href=\"/EditNews.aspx\"", admin.Page("Default.aspx"));
-            Save(admin, "EditNews.aspx", "n3-entry", 0, 1);
-            string guid = GuidOf(admin.Page("Default.aspx"), "n3-entry");
-            Assert.Contains("value=\"n3-entry\"", admin.Page("EditNews.aspx?Guid=" + guid));
-            Save(admin, "EditNews.aspx?Guid=" + guid, "n3-edited", 0, 1, "Jane Roe", " <b>bold</b>");
+            Save(admin, "EditNews.aspx", "edit-entry", 0, 1);
+            string guid = GuidOf(admin.Page("Default.aspx"), "edit-entry");
+            Assert.Contains("value=\"edit-entry\"", admin.Page("EditNews.aspx?Guid=" + guid));
+            Save(admin, "EditNews.aspx?Guid=" + guid, "edit-edited", 0, 1, "Jane Roe", " <b>bold</b>");
             string page = admin.Page("Default.aspx");
-            Assert.Equal(guid, GuidOf(page, "n3-edited"));
-            Assert.DoesNotContain(">n3-entry<", page);
-            Assert.Contains("<p class=\"ArticleAuthor\">Jane Roe</p><p class=\"ArticleTeaser\">n3-edited teaser <b>bold</b></p>", page);
-            Assert.Contains("n3-edited text <b>bold</b>", admin.Page("Default.aspx?Guid=" + guid));
+            Assert.Equal(guid, GuidOf(page, "edit-edited"));
+            Assert.DoesNotContain(">edit-entry<", page);
+            Assert.Contains("<p class=\"ArticleAuthor\">Jane Roe</p><p class=\"ArticleTeaser\">edit-edited teaser <b>bold</b></p>", page);
+            Assert.Contains("edit-edited text <b>bold</b>", admin.Page("Default.aspx?Guid=" + guid));
             Assert.Contains("value=\"Jane Roe\"", admin.Page("EditNews.aspx?Guid=" + guid));
             Assert.Equal(HttpStatusCode.Found, new Browser(m_Site).Get("EditNews.aspx").StatusCode);
 
@@ -104,7 +104,7 @@ namespace Coding4Fun.Web.Tests
                 var news = new NewsEntryCollection();
                 int count = news.Count;
                 NewsEntry entry = news.Create();
-                entry.Title = "n3-library";
+                entry.Title = "edit-library";
                 entry.PublishStartDate = entry.PublishEndDate = DateTime.Today;
                 entry.Save();
                 Assert.Equal(count + 1, news.Count);
@@ -115,19 +115,19 @@ namespace Coding4Fun.Web.Tests
         public void OnlyAnAdministratorDeletes()
         {
             var admin = new Browser(m_Site, Site.Admin, Site.AdminPassword);
-            Save(admin, "EditNews.aspx", "n4-entry", 0, 0);
-            string guid = GuidOf(admin.Page("Default.aspx"), "n4-entry");
-            m_Site.CreateMember("n4member", "n4-Password", "Members");
-            foreach (var other in new[] { new Browser(m_Site), new Browser(m_Site, "n4member", "n4-Password") })
+            Save(admin, "EditNews.aspx", "removed-entry", 0, 0);
+            string guid = GuidOf(admin.Page("Default.aspx"), "removed-entry");
+            m_Site.CreateMember("removedmember", "removed-Password", "Members");
+            foreach (var other in new[] { new Browser(m_Site), new Browser(m_Site, "removedmember", "removed-Password") })
             {
                 other.Get("Default.aspx?Guid=" + guid + "&action=del");
-                Assert.Contains(">n4-entry<", other.Page("Default.aspx"));
+                Assert.Contains(">removed-entry<", other.Page("Default.aspx"));
             }
             Assert.Contains("action=del\" onclick=\"var f = document.createElement('form'); f.method = 'post';", admin.Page("Default.aspx"));
             admin.Get("Default.aspx?Guid=" + guid + "&action=del");
-            Assert.Contains(">n4-entry<", admin.Page("Default.aspx"));
+            Assert.Contains(">removed-entry<", admin.Page("Default.aspx"));
             Assert.Equal(HttpStatusCode.Found, admin.Post(null, "Default.aspx?Guid=" + guid + "&action=del", new Dictionary<string, string>()).StatusCode);
-            Assert.DoesNotContain(">n4-entry<", admin.Page("Default.aspx"));
+            Assert.DoesNotContain(">removed-entry<", admin.Page("Default.aspx"));
         }
     }
 }
