@@ -401,14 +401,14 @@ namespace Coding4Fun.Web
                 buildString.Append("<td>");
                 buildString.Append(Resources.Password);
                 buildString.Append("</td>");
-                buildString.Append("<td><input style=\"font-size: 11px;\" name=\"Password\" type=\"password\" style=\"width: 100%;\" value=\"" + "" + "\" /></td>");
+                buildString.Append("<td><input style=\"font-size: 11px;\" name=\"Password\" type=\"password\" style=\"width: 100%;\" value=\"\" /></td>");
                 buildString.Append("</tr>");
 
                 buildString.Append("<tr>");
                 buildString.Append("<td>");
                 buildString.Append(Resources.Confirmation);
                 buildString.Append("</td>");
-                buildString.Append("<td><input style=\"font-size: 11px;\" name=\"Confirmation\" type=\"password\" style=\"width: 100%;\" value=\"" + "" + "\" /></td>");
+                buildString.Append("<td><input style=\"font-size: 11px;\" name=\"Confirmation\" type=\"password\" style=\"width: 100%;\" value=\"\" /></td>");
                 buildString.Append("</tr>");
             }
 
